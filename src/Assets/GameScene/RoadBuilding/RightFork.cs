@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/RoadBuilding/RightFork")]
+public class RightFork : CrossroadFork
+{
+    
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+[AddComponentMenu("Scripts/RoadBuilding/RiverResources")]
+public class RiverResources : LevelResources
+{
+    public River RiverExit;
+    public BlockBase[] AfterRiverExit;
+}

@@ -1,0 +1,4 @@
+public enum BannerNetwork
+{
+	Millenial, Admob, Inneractive, Jumptap
+}

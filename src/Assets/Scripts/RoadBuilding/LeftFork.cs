@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/RoadBuilding/LeftFork")]
+
+public class LeftFork : CrossroadFork
+{
+}

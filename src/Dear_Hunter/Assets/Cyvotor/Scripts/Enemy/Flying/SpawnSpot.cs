@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SpawnSpot : MonoBehaviour {    
+    public string AnimationName = "Idle";
+
+    public bool Occupied {
+        get; 
+        set;    
+    }    
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(LineRenderer))]
+public class BladeTrail : Cacheable
+{
+  public LineRenderer Line { get { return GetComponent<LineRenderer>(); } }
+}
