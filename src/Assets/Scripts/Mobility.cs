@@ -28,6 +28,7 @@ public abstract class Mobility : Entity
 	
 	protected virtual void Awake(IEnumerable<Place.Type> ignoredPlaces = null)
 	{
+		this.IgnoredPlaces = ignoredPlaces != null ? ignoredPlaces.ToArray() : null;
 		BlockBase.Enter += BlockOnEnter;
 		BlockBase.PlaceChanged += this.BlockBaseOnPlaceChanged;
 	}

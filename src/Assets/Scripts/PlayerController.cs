@@ -175,7 +175,7 @@ public class PlayerController : MonoBehaviour
             return;
         }
         _internalMoveEnabled = place.Kind == Place.Type.Runnable;
-        _internalShootEnabled = place.Kind == Place.Type.Normal || place.Kind == Place.Type.Swimmable;
+        _internalShootEnabled = place.Kind == Place.Type.Runnable || place.Kind == Place.Type.Swimmable;
     }
 
     private void FixedUpdate()

@@ -14,7 +14,7 @@ public class Bat : Flying
 
     private BatModelController Model
     {
-        get { return (BatModelController) _batModelController; }
+        get { return (BatModelController) _model; }
     }
 
     public override void Idle()

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using FingerGestures;
 using Holoville.HOTween;
 using UnityEngine;
 
@@ -208,9 +207,9 @@ public class Tutorial : MonoBehaviour
 		Time.timeScale = .0000001f;
 	}
 
-	private void ThresholdJumpFinish(SwipeDirection swipeDirection)
+	private void ThresholdJumpFinish(FingerGestures.SwipeDirection swipeDirection)
 	{
-		if (swipeDirection == SwipeDirection.Up)
+		if (swipeDirection == FingerGestures.SwipeDirection.Up)
 		{
 			Player.Instance.Jump(1.5f);
 			Time.timeScale = Game.TimeScale;
@@ -239,9 +238,9 @@ public class Tutorial : MonoBehaviour
 		Time.timeScale = .0000001f;
 	}
 
-	private void OverhangCrouchFinish(SwipeDirection swipeDirection)
+	private void OverhangCrouchFinish(FingerGestures.SwipeDirection swipeDirection)
 	{
-		if (swipeDirection == SwipeDirection.Down)
+		if (swipeDirection == FingerGestures.SwipeDirection.Down)
 		{
 			Player.Instance.Crouch();
 
@@ -515,9 +514,9 @@ public class Tutorial : MonoBehaviour
 		Time.timeScale = .0000001f;
 	}
 
-	private void PitJumpFinish(SwipeDirection swipeDirection)
+	private void PitJumpFinish(FingerGestures.SwipeDirection swipeDirection)
 	{
-		if (swipeDirection == SwipeDirection.Up)
+		if (swipeDirection == FingerGestures.SwipeDirection.Up)
 		{
 			Player.Instance.Jump(1.5f);
 			Time.timeScale = Game.TimeScale;

@@ -361,11 +361,11 @@ public class Game : MonoBehaviour
         Audio.PlayPainSound();
         if (blockBase is PitFork)
         {
-            DamageSource[Constants.Flurry.DeathStatisticsCause.FallIntoPit]++;
+            DamageSource[Constants.Flurry.DeathStatisticsCause.Pit]++;
         }
         else if (blockBase is RiverFork)
         {
-            DamageSource[Constants.Flurry.DeathStatisticsCause.RiverCurrent]++;
+            DamageSource[Constants.Flurry.DeathStatisticsCause.Waterfall]++;
         }
     }
 
@@ -399,7 +399,7 @@ public class Game : MonoBehaviour
     {
         if (sender is Boulder && entity is People)
         {
-            ((People) entity).Die();
+            ((People) entity).Die(null);
         }
     }
 

@@ -379,6 +379,7 @@ public abstract class BlockBase : Cacheable
     #region variables
 
     protected const string BoundTriggerName = "Bounds";
+    protected const string ModelTransformName = "Model";
     BlockBase _prev;
 
     LinkedListNode<BlockBase> _node;

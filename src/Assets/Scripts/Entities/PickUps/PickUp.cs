@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Cache;
-using Spirit604.Extensions;
 using UnityEngine;
 
 public abstract class PickUp : Entity

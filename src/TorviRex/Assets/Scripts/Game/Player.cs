@@ -360,7 +360,7 @@ public class Player : Mobility
         {
             Slide();
         }
-        else if (place.Kind == Place.Type.Normal)
+        else if (place.Kind == Place.Type.Runnable)
         {
             if (State == PlayerState.Fall || State == PlayerState.Swim || State == PlayerState.Slide)
             {

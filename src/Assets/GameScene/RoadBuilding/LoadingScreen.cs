@@ -1,0 +1,4 @@
+public static class LoadingScreen
+{
+    public const float BlockWidth = 24f;
+}

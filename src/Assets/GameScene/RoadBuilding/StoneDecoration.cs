@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/RoadBuilding/StoneDecoration")]
+public class StoneDecoration : MonoBehaviour
+{
+}

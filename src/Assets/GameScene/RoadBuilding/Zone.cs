@@ -1,0 +1,4 @@
+public enum Zone
+{
+    Intro, Canyon, Mines, River
+}

@@ -1,0 +1,113 @@
+// Stand-in for UnityEngine.Input (Unity engine): touches, keys and the accelerometer, fed by the host frame by frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Input
+    {
+        private static Touch[] _touches = new Touch[0];
+        private static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
+        private static Vector3 _acceleration = new Vector3(0f, 0f, -1f);
+
+        public static int touchCount
+        {
+            get { return _touches.Length; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return _touches[index];
+        }
+
+        public static Vector3 acceleration
+        {
+            get { return _acceleration; }
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return Keys.Contains(key);
+        }
+
+        // The host: the touches of the next frame.
+        public static void SetTouches(params Touch[] touches)
+        {
+            _touches = touches;
+        }
+
+        // The host: a key held down during the next frame.
+        public static void PressKey(KeyCode key)
+        {
+            Keys.Add(key);
+        }
+
+        // The host: how the device is tilted (lasts until changed).
+        public static void SetAcceleration(Vector3 value)
+        {
+            _acceleration = value;
+        }
+
+        internal static void EndFrame()
+        {
+            _touches = new Touch[0];
+            Keys.Clear();
+        }
+
+        internal static void Reset()
+        {
+            EndFrame();
+            _acceleration = new Vector3(0f, 0f, -1f);
+        }
+    }
+
+    public struct Touch
+    {
+        private readonly int _fingerId;
+        private readonly Vector2 _position;
+        private readonly Vector2 _deltaPosition;
+        private readonly TouchPhase _phase;
+
+        public Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase)
+        {
+            _fingerId = fingerId;
+            _position = position;
+            _deltaPosition = deltaPosition;
+            _phase = phase;
+        }
+
+        public int fingerId
+        {
+            get { return _fingerId; }
+        }
+
+        public Vector2 position
+        {
+            get { return _position; }
+        }
+
+        public Vector2 deltaPosition
+        {
+            get { return _deltaPosition; }
+        }
+
+        public TouchPhase phase
+        {
+            get { return _phase; }
+        }
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27
+    }
+}
