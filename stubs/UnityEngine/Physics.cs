@@ -58,11 +58,6 @@ namespace UnityEngine
             }
         }
 
-        private static bool IsIgnored(int layer1, int layer2)
-        {
-            return (IgnoredLayers[layer1 & (LayerCount - 1)] & (1 << (layer2 & (LayerCount - 1)))) != 0;
-        }
-
         #region Fixed step
 
         // Called by the engine every fixed step: moves the bodies, then sends the trigger events.

@@ -57,7 +57,7 @@ public class StoreWindow : PanelWindow
     {
         if (go == HealthBtn.gameObject)
         {
-            if (Player.Instance.Health == Player.Instance.MaxHealth)
+            if (Player.Instance == null || Player.Instance.Health == Player.Instance.MaxHealth)
             {
                 ShowMessage("Your health is 100% full. You can't buy more health");
                 return;
