@@ -279,6 +279,29 @@ public class Host
         {
             text.AppendLine("sliders: " + string.Join(" ", sliders.Select(s => s.name + "=" + s.sliderValue.ToString("0.00", Invariant)).ToArray()));
         }
+        foreach (UITexture picture in UnityEngine.Object.FindObjectsOfType(typeof(UITexture)))
+        {
+            if (NGUITools.IsVisible(picture) && picture.mainTexture != null)
+            {
+                text.AppendLine("picture: " + picture.mainTexture.name);
+            }
+        }
+        foreach (UIFilledSprite bar in UnityEngine.Object.FindObjectsOfType(typeof(UIFilledSprite)))
+        {
+            if (NGUITools.IsVisible(bar))
+            {
+                var colour = bar.color.g > 0.5f ? (bar.color.r > 0.5f ? "yellow" : "green") : "red";
+                text.AppendLine(string.Format(Invariant, "bar: {0} {1:0}% {2}", bar.name, bar.fillAmount * 100f, colour));
+            }
+        }
+        if (HUD.Instance != null)
+        {
+            var crosshair = HUD.Instance.Crosshair.GetComponentInChildren<UISprite>();
+            if (crosshair != null && NGUITools.IsVisible(crosshair))
+            {
+                text.AppendLine("crosshair: " + crosshair.spriteName);
+            }
+        }
         foreach (ImageSelector selector in UnityEngine.Object.FindObjectsOfType(typeof(ImageSelector)))
         {
             if (NGUITools.IsVisible(selector.gameObject))

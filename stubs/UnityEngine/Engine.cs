@@ -310,6 +310,8 @@ namespace UnityEngine
             {
                 var tree = ActiveSnapshot(go);
                 foreach (var pair in tree)
+                    Deactivate(pair.Key);
+                foreach (var pair in tree)
                 {
                     foreach (var c in pair.Key.Components.ToArray())
                         DestroyComponent(c);

@@ -274,6 +274,7 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
             {
                 if ((++bats)>2)
                 {
+                    enemy.Dispose();
                     i--;
                     continue;
                 }

@@ -574,6 +574,7 @@ public class Tutorial : MonoBehaviour
 	private void GoodLuck()
 	{
 		BlockBase.Enter -= StartTutorialBlockEnter;
+		PickUp.Collect -= CollectWeapon;
 
 		Label.text = "You are ready to escape...\nGood Luck!";
 

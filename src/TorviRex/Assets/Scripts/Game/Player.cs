@@ -371,6 +371,7 @@ public class Player : Mobility
         var localProjection = prevPlace.transform.InverseTransformPoint(transform.position).x;
 
         base.PlaceChanged(block, place, prevPlace);
+        _oldPosition = transform.localPosition;
 
         if (place.Smooth)
         {
