@@ -334,7 +334,7 @@ public class Host
         {
             return;
         }
-        var near = new List<string>();
+        var near = new List<KeyValuePair<float, string>>();
         foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
         {
             var target = enemy.transform.FindChildRecursively("TargetTrigger");
@@ -344,10 +344,10 @@ public class Host
         {
             AddNear(near, camera, player, pickUp.name, pickUp.transform.position, string.Empty);
         }
-        text.AppendLine("near: " + (near.Count == 0 ? "nothing" : string.Join(", ", near.ToArray())));
+        text.AppendLine("near: " + (near.Count == 0 ? "nothing" : string.Join(", ", near.OrderBy(n => n.Key).Take(10).Select(n => n.Value).ToArray())));
     }
 
-    private static void AddNear(List<string> near, Camera camera, Player player, string name, Vector3 position, string note)
+    private static void AddNear(List<KeyValuePair<float, string>> near, Camera camera, Player player, string name, Vector3 position, string note)
     {
         var distance = Vector3.Distance(player.transform.position, position);
         var screen = camera.WorldToScreenPoint(position);
@@ -355,6 +355,6 @@ public class Host
         {
             return;
         }
-        near.Add(string.Format(Invariant, "{0}{1} {2:0}m at ({3:0} {4:0})", name, note, distance, screen.x, screen.y));
+        near.Add(new KeyValuePair<float, string>(distance, string.Format(Invariant, "{0}{1} {2:0}m at ({3:0} {4:0})", name, note, distance, screen.x, screen.y)));
     }
 }
