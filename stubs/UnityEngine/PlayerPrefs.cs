@@ -34,7 +34,7 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (var pair in Values)
                 lines.Add(Escape(pair.Key) + "\t" + Escape(pair.Value));
-            File.WriteAllLines(_path, lines.ToArray(), Encoding.UTF8);
+            File.WriteAllLines(_path, lines.ToArray(), new UTF8Encoding(false));
         }
 
         public static bool HasKey(string key)

@@ -826,7 +826,7 @@ public class Game : MonoBehaviour
         }
         else
         {
-            this.DelayedStart(ResumeGame, delay);
+            this.DelayedStartPause(ResumeGame, delay);
         }
     }
 
