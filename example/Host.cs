@@ -326,9 +326,9 @@ public class Host
     {
         var player = Player.Instance;
         var weapon = player.Weapon == null ? "none" : player.Weapon.name + (player.Weapon is Firearms ? " " + player.Weapon.Magazine + ":" + player.Weapon.Rounds : string.Empty);
-        text.AppendLine(string.Format(Invariant, "run: distance {0:0}m, health {1}, rubies {2}, state {3}{4}, weapon {5}, block {6}",
+        text.AppendLine(string.Format(Invariant, "run: distance {0:0}m, health {1}, rubies {2}, state {3}{4}, weapon {5}, block {6}, side {7:0.0}",
             player.Distance, player.Health, player.Ruby, player.State, player.IsDied ? " (dead)" : string.Empty, weapon,
-            player.Block == null ? "none" : player.Block.name));
+            player.Block == null ? "none" : player.Block.name, player.Deviation));
         var camera = Camera.main;
         if (camera == null)
         {

@@ -49,7 +49,7 @@ public static class Windows
         store.ScrollRight = Ui.ImageButton(t, "ScrollRight", ">");
         store.BackBtn = Ui.ImageButton(t, "Back", "Back");
         store.MessageBox = messageBox;
-        store.InAppStore = InAppStore(t, messageBox);
+        store.InAppStore = InAppStore(parent, messageBox);
         return store;
     }
 
