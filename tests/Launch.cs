@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
 using Xunit;
 
@@ -51,6 +52,22 @@ public sealed class Launch : IDisposable
         get { return _output.ToString(); }
     }
 
+    // Runs a static test method inside this launch, where it sees this launch's game (Player.Instance, GameUI...).
+    public void Inside(Action method)
+    {
+        var info = method.Method;
+        var tests = _context.LoadFromAssemblyName(info.DeclaringType.Assembly.GetName());
+        var inner = tests.GetType(info.DeclaringType.FullName, true).GetMethod(info.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        try
+        {
+            inner.Invoke(null, null);
+        }
+        catch (TargetInvocationException e)
+        {
+            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
+    }
+
     public Type Type(string assembly, string name)
     {
         return _context.LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name, true);
@@ -76,7 +93,7 @@ public sealed class Launch : IDisposable
         protected override Assembly Load(AssemblyName name)
         {
             var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return name.Name != "Example" && name.Name != "Stubs" && name.Name != "Assembly-CSharp" ? null : LoadFromAssemblyPath(path);
+            return name.Name != "Example" && name.Name != "Stubs" && name.Name != "Assembly-CSharp" && name.Name != "Tests" ? null : LoadFromAssemblyPath(path);
         }
     }
 }
