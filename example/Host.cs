@@ -337,8 +337,10 @@ public class Host
         var near = new List<KeyValuePair<float, string>>();
         foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
         {
+            // aim at the middle of what a shot hits (the target trigger's box stands on the enemy's feet)
             var target = enemy.transform.FindChildRecursively("TargetTrigger");
-            AddNear(near, camera, player, enemy.name, target != null ? target.position : enemy.transform.position, " (" + enemy.State + ")");
+            var aim = target != null && target.collider != null ? target.collider.bounds.center : enemy.transform.position;
+            AddNear(near, camera, player, enemy.name, aim, " (" + enemy.State + ")");
         }
         foreach (PickUp pickUp in UnityEngine.Object.FindObjectsOfType(typeof(PickUp)))
         {

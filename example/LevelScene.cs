@@ -129,7 +129,9 @@ public static class LevelScene
         tutorial.Finger.gameObject.SetActive(false);
         tutorial.Phone.gameObject.SetActive(false);
         tutorial.Arrow.gameObject.SetActive(false);
+        // Skip is offered once the first prompt (the jump at the threshold) is done: Tutorial shows it then.
         tutorial.SkipButton = Ui.OffsetButton(t, "Skip", "Skip");
+        tutorial.SkipButton.gameObject.SetActive(false);
         go.SetActive(false);
         return tutorial;
     }

@@ -388,12 +388,14 @@ public static class RoadPrefabs
     }
 
     // Crossroads: the ways part 30 degrees to each side; the player's lateral position decides which exit he touches first.
+    // The Start place ends 6 ahead, short of the exits' nearest corner (7.5): on entering a way the player is set across
+    // it (Player.PlaceChanged) and may step back a little, which must not take him into Start again (a second Enter).
     private static T Crossroad<T>(string name) where T : CrossroadFork
     {
         var block = Block<T>(name, 16);
         var t = block.transform;
         Build.Mesh(t, "Model/Mesh");
-        Ahead(t, "Start", Vector3.zero, Quaternion.identity, 8f, Width, Place.Type.Runnable, true, false, false);
+        Ahead(t, "Start", Vector3.zero, Quaternion.identity, 6f, Width, Place.Type.Runnable, true, false, false);
         Behind(t, "LeftExit", new Vector3(-6f, 0f, 16f), Quaternion.Euler(0f, -30f, 0f), 8f, 6f, Place.Type.Runnable, true, true);
         Behind(t, "RightExit", new Vector3(6f, 0f, 16f), Quaternion.Euler(0f, 30f, 0f), 8f, 6f, Place.Type.Runnable, true, true);
         return block;

@@ -72,14 +72,14 @@ public class TutorialBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
 
         // machete: two zombies come one after another
         var road = BuildRoad();
-        BuildTarget<TutorialZombie>(road, 0);
+        BuildTarget<TutorialZombie>(road, 0, 0);
         yield return road;
         foreach (var block in BuildSpacing(10))
         {
             yield return block;
         }
         road = BuildRoad();
-        BuildTarget<TutorialZombie>(road, 0);
+        BuildTarget<TutorialZombie>(road, 0, 0);
         yield return road;
         foreach (var block in BuildSpacing(20))
         {
@@ -95,14 +95,15 @@ public class TutorialBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
             yield return block;
         }
         road = BuildRoad();
-        BuildTarget<TutorialZombie>(road, 0);
+        BuildTarget<TutorialZombie>(road, 0, 0);
         yield return road;
         foreach (var block in BuildSpacing(30))
         {
             yield return block;
         }
 
-        // shotgun: two orcs side by side, the reload and the switch back to the handgun
+        // shotgun: two orcs one behind the other (a shot hits the first two in its line), the reload and the switch
+        // back to the handgun
         road = BuildRoad();
         BuildWeapon(road, Common.PickUps.Shotgun);
         yield return road;
@@ -111,8 +112,8 @@ public class TutorialBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
             yield return block;
         }
         road = BuildRoad();
-        BuildTarget<TutorialOrc>(road, -1f);
-        BuildTarget<TutorialOrc>(road, 1f);
+        BuildTarget<TutorialOrc>(road, 0, 0);
+        BuildTarget<TutorialOrc>(road, 0, 1.5f);
         yield return road;
         foreach (var block in BuildSpacing(40))
         {
@@ -128,9 +129,9 @@ public class TutorialBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
             yield return block;
         }
         road = BuildRoad();
-        BuildTarget<TutorialOrc>(road, -1.5f);
-        BuildTarget<TutorialOrc>(road, 0);
-        BuildTarget<TutorialOrc>(road, 1.5f);
+        BuildTarget<TutorialOrc>(road, -1.5f, 0);
+        BuildTarget<TutorialOrc>(road, 0, 0);
+        BuildTarget<TutorialOrc>(road, 1.5f, 0);
         yield return road;
         foreach (var block in BuildSpacing(20))
         {
@@ -231,10 +232,10 @@ public class TutorialBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
         pickUp.SetBlock(block, new Vector3(0, PickUp.FloatingHeight, block.Size.z / 2));
     }
 
-    private void BuildTarget<T>(BlockBase block, float x) where T : Enemy
+    private void BuildTarget<T>(BlockBase block, float x, float z) where T : Enemy
     {
         var enemy = Enemy.BuildEnemy<T>(_intro);
-        var position = new Vector3(x, 0, block.Size.z / 2);
+        var position = new Vector3(x, 0, block.Size.z / 2 + z);
         var place = block.GetClosestPlace(position);
         enemy.SetPlace(place, place.transform.InverseTransformPoint(block.transform.TransformPoint(position)));
         enemy.transform.localRotation = Quaternion.LookRotation(Vector3.back);
