@@ -30,11 +30,6 @@ namespace UnityEngine
             Scenes[name] = build;
         }
 
-        public static bool HasScene(string name)
-        {
-            return Scenes.ContainsKey(name);
-        }
-
         // Runs one frame of the given unscaled length.
         public static void Step(float deltaTime)
         {

@@ -137,11 +137,6 @@ namespace UnityEngine
             return (T)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            return Components.FirstOrDefault(c => c.GetType().Name == type && !IsNull(c));
-        }
-
         public T[] GetComponents<T>() where T : Component
         {
             return Components.OfType<T>().Where(c => !IsNull(c)).ToArray();
@@ -258,24 +253,5 @@ namespace UnityEngine
             get { return GetComponent<Camera>(); }
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (var go in Engine.Objects)
-            {
-                if (!IsNull(go) && go.activeInHierarchy && go.name == name)
-                    return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var go in Engine.Objects)
-            {
-                if (!IsNull(go) && go.activeInHierarchy && go.CompareTag(tag))
-                    return go;
-            }
-            return null;
-        }
     }
 }

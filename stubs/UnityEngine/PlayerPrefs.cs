@@ -37,16 +37,6 @@ namespace UnityEngine
             File.WriteAllLines(_path, lines.ToArray(), new UTF8Encoding(false));
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();
@@ -88,22 +78,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value)
         {
             Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, string.Empty);
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            string value;
-            return Values.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Values[key] = value;
         }
 
         private static string Escape(string s)
