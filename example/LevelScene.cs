@@ -46,15 +46,17 @@ public static class LevelScene
         hud.GrenadeLauncherBtn = WeaponButton(t, "GrenadeLauncherBtn");
         hud.Crosshair = Build.Child(t, "Crosshair");
         Ui.Sprite(hud.Crosshair.transform, "Sprite", HUD.CrosshairType.Crosshair.ToString());
-        hud.FirstAid = Icon("FirstAidIcon");
-        hud.GrenadeLauncherBullets = Icon("GrenadeLauncherBulletsIcon");
-        hud.GrenadeLauncherM79 = Icon("GrenadeLauncherM79Icon");
-        hud.GrenadeLauncherRGP40 = Icon("GrenadeLauncherRGP40Icon");
-        hud.Handgun = Icon("HandgunIcon");
-        hud.HandgunBullet = Icon("HandgunBulletIcon");
-        hud.Ruby = Icon("RubyIcon");
-        hud.Shotgun = Icon("ShotgunIcon");
-        hud.ShotgunBullet = Icon("ShotgunBulletIcon");
+        var icons = Build.Child(t, "Icons");
+        icons.SetActive(false);
+        hud.FirstAid = Icon(icons.transform, "FirstAidIcon");
+        hud.GrenadeLauncherBullets = Icon(icons.transform, "GrenadeLauncherBulletsIcon");
+        hud.GrenadeLauncherM79 = Icon(icons.transform, "GrenadeLauncherM79Icon");
+        hud.GrenadeLauncherRGP40 = Icon(icons.transform, "GrenadeLauncherRGP40Icon");
+        hud.Handgun = Icon(icons.transform, "HandgunIcon");
+        hud.HandgunBullet = Icon(icons.transform, "HandgunBulletIcon");
+        hud.Ruby = Icon(icons.transform, "RubyIcon");
+        hud.Shotgun = Icon(icons.transform, "ShotgunIcon");
+        hud.ShotgunBullet = Icon(icons.transform, "ShotgunBulletIcon");
         return hud;
     }
 
@@ -66,10 +68,10 @@ public static class LevelScene
         return button;
     }
 
-    // The icon of a collected pickup that flies to its HUD counter (an asset, pooled by the HUD).
-    private static Cacheable Icon(string name)
+    // The icon of a collected pickup that flies to its HUD counter (a template under an inactive holder, pooled by the HUD).
+    private static Cacheable Icon(Transform holder, string name)
     {
-        var icon = Build.Prefab<Cacheable>(name);
+        var icon = Build.Add<Cacheable>(holder, name);
         Ui.Sprite(icon.transform, "Sprite", "Ruby");
         return icon;
     }

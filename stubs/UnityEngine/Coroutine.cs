@@ -120,7 +120,7 @@ namespace UnityEngine
             var pass = Running.ToArray();
             for (var round = 0; round < 8 && pass.Length > 0; round++)
             {
-                var resumed = new List<Coroutine>();
+                var resumed = new HashSet<Coroutine>();
                 foreach (var c in pass)
                 {
                     if (c.Finished || Object.IsNull(c._owner) || !c._owner.gameObject.activeInHierarchy)

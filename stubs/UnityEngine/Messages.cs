@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> Cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
+        private static readonly object[] NoArguments = new object[0];
+
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         // The most derived method of that name taking no argument, or (withArgument) one argument.
@@ -51,22 +53,19 @@ namespace UnityEngine
             var method = Find(target.GetType(), name, withArgument);
             if (method == null)
                 return false;
-            object[] args;
-            if (method.GetParameters().Length == 1)
+            var args = NoArguments;
+            var parameters = method.GetParameters();
+            if (parameters.Length == 1)
             {
-                var type = method.GetParameters()[0].ParameterType;
-                if (value != null && !type.IsInstanceOfType(value))
+                if (value != null && !parameters[0].ParameterType.IsInstanceOfType(value))
                 {
                     method = Find(target.GetType(), name, false);
                     if (method == null)
                         return false;
-                    args = new object[0];
                 }
                 else
                     args = new[] { value };
             }
-            else
-                args = new object[0];
             try
             {
                 var result = method.Invoke(target, args);
