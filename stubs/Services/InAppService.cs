@@ -112,6 +112,10 @@ public class InAppService
 
     private void OnTick(float deltaTime, float unscaledDeltaTime)
     {
+        if (_answers.Count == 0)
+        {
+            return;
+        }
         var due = _answers.FindAll(a => a.Key <= Time.realtimeSinceStartup);
         _answers.RemoveAll(a => a.Key <= Time.realtimeSinceStartup);
         foreach (var answer in due)
