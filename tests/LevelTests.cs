@@ -285,7 +285,8 @@ public class LevelTests : LevelPlay
     [Fact]
     public void TheSessionTheStorePurchaseAndTheBannerAreReported()
     {
-        using (var game = new Launch(Launch.Prefs("Tutorial\t0", "Ruby\t500", "Picked_Handgun\t1", "RoundCount_Handgun\t16"), "Level", 7))
+        var prefs = Launch.Prefs("Tutorial\t0", "Ruby\t500", "Picked_Handgun\t1", "RoundCount_Handgun\t16");
+        using (var game = new Launch(prefs, "Level", 7))
         {
             game.Run("wait 1", "click Next", "wait 0.5", "click Next", "wait 0.5", "click Next", "wait 0.5", "click Next", "wait 3");
             Assert.Contains("Flurry: session started", game.Output);
@@ -299,6 +300,7 @@ public class LevelTests : LevelPlay
             game.Run("quit");
             Assert.Contains("Flurry: session ended", game.Output);
         }
+        Assert.Contains("RoundCount_Handgun\t26", File.ReadAllText(prefs));
     }
 
     private static void GodMode()

@@ -93,6 +93,7 @@ public class StoreWindow : PanelWindow
                 }
 
                 handgun.AddRounds(10);
+                OptionsStorage.SetRounds(handgun.name, handgun.Magazine + handgun.Rounds);
             }
             else
             {
@@ -134,6 +135,7 @@ public class StoreWindow : PanelWindow
                 }
 
                 shotgun.AddRounds(10);
+                OptionsStorage.SetRounds(shotgun.name, shotgun.Magazine + shotgun.Rounds);
             }
             else
             {
@@ -175,6 +177,7 @@ public class StoreWindow : PanelWindow
                 }
 
                 grenadeLauncher.AddRounds(10);
+                OptionsStorage.SetRounds(grenadeLauncher.name, grenadeLauncher.Magazine + grenadeLauncher.Rounds);
             }
             else
             {
