@@ -62,6 +62,10 @@ public class Host
         {
             answer = "bad argument: " + line;
         }
+        catch (IndexOutOfRangeException)
+        {
+            answer = "bad argument: " + line;
+        }
         Console.WriteLine(answer);
         return answer;
     }

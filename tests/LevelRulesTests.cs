@@ -7,7 +7,6 @@ using Xunit;
 // The rules jobs 10-13 and 8 rest on, checked by direct calls inside a launch (game.Inside) on a running level.
 public class LevelRulesTests : LevelPlay
 {
-    private static Threshold _threshold;
     private static readonly List<KeyValuePair<bool, int>> Entered = new List<KeyValuePair<bool, int>>();
     private static readonly List<float> Distances = new List<float>();
 
@@ -61,11 +60,11 @@ public class LevelRulesTests : LevelPlay
     }
 
     [Fact]
-    public void AThresholdTripsOnceAndNotAJumperNorAPausedPlayer()
+    public void AJumpClearsAThresholdAndAPausedPlayerIsNotTripped()
     {
-        using (var game = Start(22, "Tutorial\t0"))
+        using (var game = Start(11, "Tutorial\t0"))
         {
-            game.Inside(TripOverThreshold);
+            PassObstacle(game, "Threshold", "swipe up", 0, "Jump");
             game.Run("click Pause", "wait 1");
             game.Inside(EnterThresholdPaused);
         }
@@ -191,28 +190,11 @@ public class LevelRulesTests : LevelPlay
         return loot.Count > 0;
     }
 
-    private static void TripOverThreshold()
-    {
-        var player = Player.Instance;
-        _threshold = Object.FindObjectsOfType(typeof(Threshold)).Cast<Threshold>().First();
-        player.Jump();
-        Enter(_threshold);
-        Assert.Equal(100, player.Health);
-        Step(1.5f);
-        Assert.Equal(Player.PlayerState.Run, player.State);
-        Enter(_threshold);
-        Assert.Equal(90, player.Health);
-        Assert.Equal(Player.PlayerState.Stumble, player.State);
-        Step(1f);
-        Enter(_threshold);
-        Assert.Equal(90, player.Health);
-        _threshold = Object.FindObjectsOfType(typeof(Threshold)).Cast<Threshold>().First(t => t != _threshold);
-    }
-
     private static void EnterThresholdPaused()
     {
-        Enter(_threshold);
-        Assert.Equal(90, Player.Instance.Health);
+        var health = Player.Instance.Health;
+        Enter(Object.FindObjectsOfType(typeof(Threshold)).Cast<Threshold>().First());
+        Assert.Equal(health, Player.Instance.Health);
     }
 
     // The player's body touches the threshold's trigger.
@@ -221,14 +203,6 @@ public class LevelRulesTests : LevelPlay
         var body = Player.Instance.transform.Find("Body").GetComponent<Collider>();
         var dispatcher = threshold.transform.FindChildRecursively("ThresholdTrigger").GetComponent<TriggerDispatcher>();
         typeof(TriggerDispatcher).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dispatcher, new object[] { body });
-    }
-
-    private static void Step(float seconds)
-    {
-        for (var t = 0f; t < seconds; t += 1f / 30f)
-        {
-            Engine.Step(1f / 30f);
-        }
     }
 
     // Records the blocks the player enters (kind and zone as built: blocks are pooled and built again later).

@@ -73,14 +73,6 @@ namespace Holoville.HOTween
             }
         }
 
-        public static void Kill()
-        {
-            foreach (var tweener in Tweens)
-            {
-                tweener.Killed = true;
-            }
-        }
-
         public static bool IsLinkedTo(object target)
         {
             return Tweens.Exists(t => t.IsAlive && ReferenceEquals(t.Target, target));

@@ -21,8 +21,6 @@ public static class FingerGestures
 
     public enum SwipeDirection
     {
-        Right,
-        Left,
         Up,
         Down
     }

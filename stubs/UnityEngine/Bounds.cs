@@ -8,12 +8,6 @@ namespace UnityEngine
         private Vector3 _center;
         private Vector3 _extents;
 
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            _center = center;
-            _extents = size * 0.5f;
-        }
-
         public Vector3 center
         {
             get { return _center; }
@@ -32,53 +26,10 @@ namespace UnityEngine
             set { _extents = value; }
         }
 
-        public Vector3 min
-        {
-            get { return _center - _extents; }
-            set { SetMinMax(value, max); }
-        }
-
-        public Vector3 max
-        {
-            get { return _center + _extents; }
-            set { SetMinMax(min, value); }
-        }
-
         public void SetMinMax(Vector3 min, Vector3 max)
         {
             _extents = (max - min) * 0.5f;
             _center = min + _extents;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x
-                && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            Vector3 otherLo = bounds.min;
-            Vector3 otherHi = bounds.max;
-            return lo.x <= otherHi.x && hi.x >= otherLo.x
-                && lo.y <= otherHi.y && hi.y >= otherLo.y
-                && lo.z <= otherHi.z && hi.z >= otherLo.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
         }
 
         public override string ToString()

@@ -38,12 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return _gameObject.CompareTag(tag);
@@ -64,19 +58,9 @@ namespace UnityEngine
             return _gameObject.GetComponents<T>();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return _gameObject.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>() where T : Component
         {
             return _gameObject.GetComponentInChildren<T>();
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return _gameObject.GetComponentInChildren(type);
         }
 
         public T[] GetComponentsInChildren<T>() where T : Component
@@ -89,34 +73,9 @@ namespace UnityEngine
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return _gameObject.GetComponentsInChildren(type, includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
-        }
-
         public Collider collider
         {
             get { return _gameObject.collider; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return _gameObject.rigidbody; }
         }
 
         public Animation animation

@@ -26,12 +26,6 @@ namespace UnityEngine
             Engine.Objects.Add(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var type in components)
-                AddComponent(type);
-        }
-
         public Transform transform
         {
             get { return _transform; }
@@ -142,11 +136,6 @@ namespace UnityEngine
             return Components.OfType<T>().Where(c => !IsNull(c)).ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return Components.Where(c => type.IsInstanceOfType(c) && !IsNull(c)).ToArray();
-        }
-
         public T GetComponentInChildren<T>() where T : Component
         {
             return (T)GetComponentInChildren(typeof(T));
@@ -188,21 +177,6 @@ namespace UnityEngine
                 Collect(child, type, includeInactive, found);
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             var received = false;
@@ -221,11 +195,6 @@ namespace UnityEngine
         public Collider collider
         {
             get { return GetComponent<Collider>(); }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return GetComponent<Rigidbody>(); }
         }
 
         public Animation animation

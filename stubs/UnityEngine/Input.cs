@@ -85,11 +85,6 @@ namespace UnityEngine
             get { return _position; }
         }
 
-        public Vector2 deltaPosition
-        {
-            get { return _deltaPosition; }
-        }
-
         public TouchPhase phase
         {
             get { return _phase; }
@@ -107,7 +102,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public const float PI = 3.14159274f;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -15,16 +14,6 @@ namespace UnityEngine
         public static float Abs(float f)
         {
             return Math.Abs(f);
-        }
-
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
-        }
-
-        public static float Min(float a, float b)
-        {
-            return a < b ? a : b;
         }
 
         public static int Min(int a, int b)
@@ -55,45 +44,9 @@ namespace UnityEngine
             return value;
         }
 
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
-        }
-
         public static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);
-        }
-
-        public static float Lerp(float a, float b, float t)
-        {
-            return a + (b - a) * Clamp01(t);
-        }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b)
-            {
-                return 0f;
-            }
-            return Clamp01((value - a) / (b - a));
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Math.Sign(target - current) * maxDelta;
         }
 
         public static float Repeat(float t, float length)
@@ -116,64 +69,9 @@ namespace UnityEngine
             return MathF.Tan(f);
         }
 
-        public static float Asin(float f)
-        {
-            return MathF.Asin(f);
-        }
-
-        public static float Acos(float f)
-        {
-            return MathF.Acos(f);
-        }
-
-        public static float Atan(float f)
-        {
-            return MathF.Atan(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return MathF.Atan2(y, x);
-        }
-
-        public static float Sqrt(float f)
-        {
-            return MathF.Sqrt(f);
-        }
-
         public static float Pow(float f, float p)
         {
             return MathF.Pow(f, p);
-        }
-
-        public static float Exp(float power)
-        {
-            return MathF.Exp(power);
-        }
-
-        public static float Log(float f)
-        {
-            return MathF.Log(f);
-        }
-
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
-        }
-
-        public static float Floor(float f)
-        {
-            return MathF.Floor(f);
-        }
-
-        public static float Ceil(float f)
-        {
-            return MathF.Ceiling(f);
-        }
-
-        public static float Round(float f)
-        {
-            return MathF.Round(f);
         }
 
         public static int FloorToInt(float f)

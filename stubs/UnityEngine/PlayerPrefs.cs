@@ -61,11 +61,6 @@ namespace UnityEngine
             Values[key] = value.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
         public static float GetFloat(string key, float defaultValue)
         {
             string value;

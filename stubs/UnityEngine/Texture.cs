@@ -11,15 +11,5 @@ namespace UnityEngine
             _width = width;
             _height = height;
         }
-
-        public virtual int width
-        {
-            get { return _width; }
-        }
-
-        public virtual int height
-        {
-            get { return _height; }
-        }
     }
 }

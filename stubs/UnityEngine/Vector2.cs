@@ -20,31 +20,6 @@ namespace UnityEngine
             get { return new Vector2(0f, 0f); }
         }
 
-        public static Vector2 one
-        {
-            get { return new Vector2(1f, 1f); }
-        }
-
-        public static Vector2 up
-        {
-            get { return new Vector2(0f, 1f); }
-        }
-
-        public static Vector2 down
-        {
-            get { return new Vector2(0f, -1f); }
-        }
-
-        public static Vector2 left
-        {
-            get { return new Vector2(-1f, 0f); }
-        }
-
-        public static Vector2 right
-        {
-            get { return new Vector2(1f, 0f); }
-        }
-
         public float sqrMagnitude
         {
             get { return x * x + y * y; }
@@ -53,37 +28,6 @@ namespace UnityEngine
         public float magnitude
         {
             get { return MathF.Sqrt(x * x + y * y); }
-        }
-
-        public Vector2 normalized
-        {
-            get
-            {
-                Vector2 v = this;
-                v.Normalize();
-                return v;
-            }
-        }
-
-        public void Normalize()
-        {
-            float m = magnitude;
-            if (m > 1E-05f)
-            {
-                x /= m;
-                y /= m;
-            }
-            else
-            {
-                x = 0f;
-                y = 0f;
-            }
-        }
-
-        public void Set(float newX, float newY)
-        {
-            x = newX;
-            y = newY;
         }
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
@@ -97,11 +41,6 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        public static float Dot(Vector2 a, Vector2 b)
-        {
-            return a.x * b.x + a.y * b.y;
-        }
-
         public static Vector2 operator +(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x + b.x, a.y + b.y);
@@ -112,24 +51,9 @@ namespace UnityEngine
             return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2 operator -(Vector2 a)
-        {
-            return new Vector2(-a.x, -a.y);
-        }
-
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator *(float d, Vector2 a)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator /(Vector2 a, float d)
-        {
-            return new Vector2(a.x / d, a.y / d);
         }
 
         public static bool operator ==(Vector2 a, Vector2 b)

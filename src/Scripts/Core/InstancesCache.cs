@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -17,11 +16,6 @@ public class InstancesCache
 
     public T Get<T>(Cacheable prefab) where T : Cacheable
     {
-        if (prefab == null)
-        {
-            throw new ArgumentNullException("prefab", "Cache " + _name + ": prefab for " + typeof(T).Name + " is missing");
-        }
-
         Cacheable instance = null;
         Stack<Cacheable> pool;
         if (_pools.TryGetValue(prefab, out pool))
@@ -48,13 +42,7 @@ public class InstancesCache
             _prefabs[instance] = prefab;
         }
 
-        var result = instance as T;
-        if (result == null)
-        {
-            Put(instance);
-            throw new InvalidCastException("Cache " + _name + ": " + prefab.name + " is not " + typeof(T).Name);
-        }
-        return result;
+        return (T)instance;
     }
 
     public void Put(Cacheable instance)
@@ -108,10 +96,5 @@ public class InstancesCache
                 _pools.Remove(prefab);
             }
         }
-    }
-
-    public override string ToString()
-    {
-        return string.Format("(InstancesCache {0}: cached {1})", _name, _cached.Count);
     }
 }

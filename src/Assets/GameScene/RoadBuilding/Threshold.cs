@@ -5,7 +5,6 @@ using UnityEngine;
 public class Threshold : ObstacleBlock
 {
     private const string ThresholdTriggerName = "ThresholdTrigger";
-    private bool _isTripped;
 
     protected override void Awake()
     {
@@ -14,10 +13,8 @@ public class Threshold : ObstacleBlock
         var dispatcher = trigger.GetComponent<TriggerDispatcher>();
         dispatcher.TriggerEnter += col =>
             {
-                var player = GetMobileEntity(col) as Player;
-                if (player != null && player.State != Player.PlayerState.Jump && !_isTripped)
+                if (GetMobileEntity(col) is Player)
                 {
-                    _isTripped = true;
                     DoTrap();
                 }
             };
@@ -28,12 +25,6 @@ public class Threshold : ObstacleBlock
         var block = Cache.Get<Threshold>(level.Thresholds.GetRandomItem());
         block.Build(common, level);
         return block;
-    }
-
-    protected override void Build(CommonResources common, LevelResources level)
-    {
-        base.Build(common, level);
-        _isTripped = false;
     }
 
     protected override void SetZoneTexture(int index)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using SwipeDirection = FingerGestures.SwipeDirection;
 using Holoville.HOTween;
 using UnityEngine;
 
@@ -207,9 +208,9 @@ public class Tutorial : MonoBehaviour
 		Time.timeScale = .0000001f;
 	}
 
-	private void ThresholdJumpFinish(FingerGestures.SwipeDirection swipeDirection)
+	private void ThresholdJumpFinish(SwipeDirection swipeDirection)
 	{
-		if (swipeDirection == FingerGestures.SwipeDirection.Up)
+		if (swipeDirection == SwipeDirection.Up)
 		{
 			Player.Instance.Jump(1.5f);
 			Time.timeScale = Game.TimeScale;
@@ -238,9 +239,9 @@ public class Tutorial : MonoBehaviour
 		Time.timeScale = .0000001f;
 	}
 
-	private void OverhangCrouchFinish(FingerGestures.SwipeDirection swipeDirection)
+	private void OverhangCrouchFinish(SwipeDirection swipeDirection)
 	{
-		if (swipeDirection == FingerGestures.SwipeDirection.Down)
+		if (swipeDirection == SwipeDirection.Down)
 		{
 			Player.Instance.Crouch();
 
@@ -514,9 +515,9 @@ public class Tutorial : MonoBehaviour
 		Time.timeScale = .0000001f;
 	}
 
-	private void PitJumpFinish(FingerGestures.SwipeDirection swipeDirection)
+	private void PitJumpFinish(SwipeDirection swipeDirection)
 	{
-		if (swipeDirection == FingerGestures.SwipeDirection.Up)
+		if (swipeDirection == SwipeDirection.Up)
 		{
 			Player.Instance.Jump(1.5f);
 			Time.timeScale = Game.TimeScale;
