@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component (Unity engine): a part of a GameObject with shortcuts to its siblings.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine

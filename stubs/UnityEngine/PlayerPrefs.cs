@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.PlayerPrefs (Unity engine): preferences kept in a file that the host chooses, so they last between launches.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
