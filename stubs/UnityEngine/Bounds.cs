@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Bounds (Unity engine math): only the members the game calls.
-
 namespace UnityEngine
 {
     public struct Bounds
