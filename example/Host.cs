@@ -11,6 +11,9 @@ public class Host
 {
     public const float FrameTime = 1f / 30f;
 
+    // A finger holds a key for about 0.1 s.
+    private const int KeyPressFrames = 3;
+
     private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
     public Host(string prefsPath)
@@ -98,8 +101,11 @@ public class Host
                 {
                     return "unknown key: " + argument;
                 }
-                Input.PressKey(KeyCode.Escape);
-                Step(1);
+                for (var i = 0; i < KeyPressFrames; i++)
+                {
+                    Input.PressKey(KeyCode.Escape);
+                    Step(1);
+                }
                 return "pressed escape";
             case "pause":
                 Engine.Broadcast("OnApplicationPause", true);

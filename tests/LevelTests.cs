@@ -16,7 +16,7 @@ public class LevelTests : LevelPlay
             See(game, "buttons: [Next]\n", "picture: IntroFrame1");
             game.Run("click Next", "wait 0.5", "click Next", "wait 0.5", "click Next", "wait 0.5");
             See(game, "picture: IntroFrame4");
-            game.Run("click Next", "wait 1");
+            game.Run("click Next", "click Next", "wait 1");
             var torch = See(game, "weapon none, block IntroCave", "music: GameMusic playing");
             Assert.DoesNotMatch("picture:|\\[Pause\\]", torch);
             game.Run("wait 5");
@@ -29,6 +29,7 @@ public class LevelTests : LevelPlay
             Assert.True(Number(replay, "distance") < Number(run, "distance"));
             game.Run("wait 6");
             See(game, "[Pause]");
+            game.Inside(NoErrors);
         }
     }
 

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Jobs 1-6: the main menu scene and its windows, driven through the host's commands.
@@ -35,7 +36,7 @@ public class MainMenuTests
     [Fact]
     public void OptionsAreChangedSavedAndResetWithConfirmation()
     {
-        var prefs = Launch.Prefs();
+        var prefs = Launch.Prefs("Ruby\t33", "Picked_Handgun\t1");
         using (var game = new Launch(prefs))
         {
             game.Run("click Options", "wait 1", "slide Music 0.3", "click Tutorial", "click RightArrow", "quit");
@@ -59,9 +60,22 @@ public class MainMenuTests
             Assert.Contains("Music=0.80", screen);
             Assert.Contains("[Tutorial (RadioButtonOn)]", screen);
             Assert.Contains("selector: Crosshair=Crosshair", screen);
-            game.Run("click Back", "wait 1");
+            game.Run("key escape");
+            game.Inside(OneClickSound);
+            game.Run("wait 1", "quit");
             Assert.Contains("[Play]", Screen(game));
         }
+        saved = File.ReadAllText(prefs);
+        Assert.Contains("Ruby\t33", saved);
+        Assert.Contains("Picked_Handgun\t1", saved);
+    }
+
+    // A held back key acts once: one click sound from each back button.
+    private static void OneClickSound()
+    {
+        var clicks = UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.AudioSource)).Cast<UnityEngine.AudioSource>()
+            .Count(s => s.clip != null && s.clip.name == "ButtonClick" && s.isPlaying);
+        Assert.Equal(UnityEngine.Object.FindObjectsOfType(typeof(BackButton)).Length, clicks);
     }
 
     [Fact]

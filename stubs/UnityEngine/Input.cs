@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         private static Touch[] _touches = new Touch[0];
         private static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> HeldKeys = new HashSet<KeyCode>();
         private static Vector3 _acceleration = new Vector3(0f, 0f, -1f);
 
         public static int touchCount
@@ -24,9 +25,10 @@ namespace UnityEngine
             get { return _acceleration; }
         }
 
-        public static bool GetKey(KeyCode key)
+        // Down in the frame the key is pressed, not while it stays held.
+        public static bool GetKeyDown(KeyCode key)
         {
-            return Keys.Contains(key);
+            return Keys.Contains(key) && !HeldKeys.Contains(key);
         }
 
         // The host: the touches of the next frame.
@@ -35,7 +37,7 @@ namespace UnityEngine
             _touches = touches;
         }
 
-        // The host: a key held down during the next frame.
+        // The host: a key held down during the next frame (pressed again each frame it stays held).
         public static void PressKey(KeyCode key)
         {
             Keys.Add(key);
@@ -50,12 +52,15 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             _touches = new Touch[0];
+            HeldKeys.Clear();
+            HeldKeys.UnionWith(Keys);
             Keys.Clear();
         }
 
         internal static void Reset()
         {
             EndFrame();
+            HeldKeys.Clear();
             _acceleration = new Vector3(0f, 0f, -1f);
         }
     }

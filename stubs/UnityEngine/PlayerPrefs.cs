@@ -41,6 +41,11 @@ namespace UnityEngine
             Values.Clear();
         }
 
+        public static void DeleteKey(string key)
+        {
+            Values.Remove(key);
+        }
+
         public static int GetInt(string key)
         {
             return GetInt(key, 0);

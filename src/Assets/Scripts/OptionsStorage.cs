@@ -73,7 +73,10 @@ public static class OptionsStorage
     /// </summary>
     public static void Reset()
     {
-        PlayerPrefs.DeleteAll();
+        foreach ( string key in new[] { "MusicValue", "SoundValue", "Tutorial", "Tilt", "BulletsCount", "BulletsDistance", "BulletsSize", "Crosshair", "IsCustomCrosshair", "Godmode", "ZoneChangeDistance" } )
+        {
+            PlayerPrefs.DeleteKey( key );
+        }
         Init();
     }
 
@@ -527,6 +530,8 @@ public static class OptionsStorage
         PlayerPrefs.SetInt( "TotalKills", 0 );
         PlayerPrefs.SetInt( "TotalRuns", 0 );
         PlayerPrefs.SetInt( "TotalRubiesCollected", 0 );
+        PlayerPrefs.SetInt( "Monsters_Killed_with_Machete", 0 );
+        PlayerPrefs.SetInt( "Rubies_Collected ", 0 );
     }
 
     /// <summary>
@@ -534,6 +539,7 @@ public static class OptionsStorage
     /// </summary>
     public static void ResetProgress()
     {
-        Reset();
+        PlayerPrefs.DeleteAll();
+        Init();
     }
 }

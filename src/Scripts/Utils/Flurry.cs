@@ -40,5 +40,6 @@ public static class Flurry
         }
 
         FlurryAgent.Instance.onEndSession();
+        _isInitialized = false;
     }
 }

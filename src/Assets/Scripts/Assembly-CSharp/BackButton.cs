@@ -22,7 +22,7 @@ public class BackButton : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             OnClicked();
         }

@@ -49,7 +49,7 @@ public class Movie : PanelWindow
             yield return
                 StartCoroutine(
                     HOTween.To(Frame.transform, 0.2f, "localPosition", LeftPosition.localPosition).WaitForCompletion());
-            if (Images[_currentIndex] == Images.Last())
+            if (_currentIndex == Images.Count() - 1)
             {
                 DoMovieEnded();
             }
