@@ -23,8 +23,8 @@ public class LevelTests : LevelPlay
             var run = See(game, "[Pause]", "weapon Machete");
             Assert.True(Number(run, "distance") > Number(torch, "distance"));
 
-            game.Run("click Pause", "wait 1", "click Replay", "wait 1", "click Yes", "wait 1");
-            var replay = See(game, "block IntroCave");
+            game.Run("click Pause", "wait 1", "click Replay", "wait 1", "click Yes", "wait 1", "swipe up");
+            var replay = See(game, "block IntroCave", "state Run");
             Assert.DoesNotMatch("picture:|\\[Pause\\]", replay);
             Assert.True(Number(replay, "distance") < Number(run, "distance"));
             game.Run("wait 6");
@@ -96,7 +96,7 @@ public class LevelTests : LevelPlay
             See(game, "weapon Handgun 8:4");
             game.Run("tap 400 420", "wait 0.5", "tap 400 420", "wait 0.5");
             See(game, "weapon Handgun 6:4");
-            game.Run("click HandgunBtn", "wait 1.5");
+            game.Run("click HandgunBtn", "wait 0.9", "tap 400 420", "wait 0.6");
             See(game, "weapon Handgun 8:2");
             game.Run("click MacheteBtn", "wait 0.5", "quit");
             screen = See(game, "weapon Machete");
@@ -250,6 +250,7 @@ public class LevelTests : LevelPlay
         using (var game = Start(prefs, 5))
         {
             ShootEnemy(game);
+            game.Run("click Pause", "wait 1", "click Resume", "wait 1");
             for (var run = 0; run < 2; run++)
             {
                 Until(game, "\"Game over\"");

@@ -82,6 +82,12 @@ public class TutorialTests
         return (bool)game.Get("Assembly-CSharp", "OptionsStorage", "Tutorial");
     }
 
+    // The swipe prompts' finger stops moving once the swipe is made.
+    private static void FingerStopped()
+    {
+        Assert.False(Holoville.HOTween.HOTween.IsLinkedTo(GameUI.Tutorial.Finger.transform));
+    }
+
     [Fact]
     public void EveryPromptIsAnsweredInOrderThenGoodLuckSwitchesTheTutorialOffAndTheRunGoesOn()
     {
@@ -91,6 +97,7 @@ public class TutorialTests
             var seen = new List<string>();
             PlayUntil(game, "\"Tilt your device", seen);
             Assert.True(TutorialOption(game));
+            game.Inside(FingerStopped);
             PlayUntil(game, "Good Luck!\"", seen);
             Assert.Equal(Steps, seen);
             Assert.False(TutorialOption(game));

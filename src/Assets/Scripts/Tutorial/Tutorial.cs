@@ -215,7 +215,7 @@ public class Tutorial : MonoBehaviour
 			Player.Instance.Jump(1.5f);
 			Time.timeScale = Game.TimeScale;
 			PlayerController.Swipe -= ThresholdJumpFinish;
-			HOTween.Kill(Finger);
+			HOTween.Kill(Finger.transform);
 			NGUITools.SetActive(Finger.gameObject, false);
 			Label.text = string.Empty;
 			NGUITools.SetActive(SkipButton.gameObject, true);
@@ -247,7 +247,7 @@ public class Tutorial : MonoBehaviour
 
 			Time.timeScale = Game.TimeScale;
 			PlayerController.Swipe -= OverhangCrouchFinish;
-			HOTween.Kill(Finger);
+			HOTween.Kill(Finger.transform);
 			NGUITools.SetActive(Finger.gameObject, false);
 			Label.text = string.Empty;
 			StartCoroutine(CheckForZombies());
@@ -522,7 +522,7 @@ public class Tutorial : MonoBehaviour
 			Player.Instance.Jump(1.5f);
 			Time.timeScale = Game.TimeScale;
 			PlayerController.Swipe -= PitJumpFinish;
-			HOTween.Kill(Finger);
+			HOTween.Kill(Finger.transform);
 			NGUITools.SetActive(Finger.gameObject, false);
 			Label.text = string.Empty;
 		}

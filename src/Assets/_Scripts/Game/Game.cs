@@ -35,6 +35,9 @@ public class Game : MonoBehaviour
     private int _killsCount;
     private int _killsCountWithMachete;
     private int _rubiesCollected;
+    private float _writtenDistance;
+    private int _writtenKills;
+    private int _writtenRubies;
     private static bool _isPostTutorialRun;
     private int _bonusFrequencyCounter;
     private bool _pressedSkipOnPause;
@@ -141,8 +144,13 @@ public class Game : MonoBehaviour
         Flurry.StartSession();
     }
 
-    private void OnApplicationPause()
+    private void OnApplicationPause(bool pause)
     {
+        if (!pause)
+        {
+            return;
+        }
+
         if (GameUI.HUD.IsVisible && !GameUI.Tutorial.IsShow)
         {
             PauseOn();
@@ -673,6 +681,8 @@ public class Game : MonoBehaviour
         _roadController.Clear();
         GameUI.HUD.ClearWeapons();
         _killsCount = _killsCountWithMachete = _rubiesCollected = 0;
+        _writtenKills = _writtenRubies = 0;
+        _writtenDistance = 0;
         GameUI.HUD.Hide(0);
     }
 
@@ -693,6 +703,8 @@ public class Game : MonoBehaviour
     {
         if (OptionsStorage.Tutorial)
         {
+            GameUI.Tutorial.Start -= TutorialOnStart;
+            GameUI.Tutorial.Stop -= TutorialOnStop;
             GameUI.Tutorial.Start += TutorialOnStart;
             GameUI.Tutorial.Stop += TutorialOnStop;
 
@@ -741,6 +753,7 @@ public class Game : MonoBehaviour
         PlayerController.Shot -= PlayerControllerOnShot;
         PlayerController.Swipe -= PlayerControllerOnSwipe;
         PlayerController.Shift -= PlayerControllerOnShift;
+        GameUI.Tutorial.Skip -= TutorialOnSkip;
         GameUI.Tutorial.Skip += TutorialOnSkip;
     }
 
@@ -834,7 +847,7 @@ public class Game : MonoBehaviour
     {
         Audio.PlaySounds();
         Time.timeScale = TimeScale;
-        this.DelayedStart(() => PlayerController.Instance.Enabled = true, 0.3f);
+        this.DelayedStart(() => PlayerController.Instance.Enabled = GameUI.HUD.IsVisible, 0.3f);
     }
 
     private void PauseOn()
@@ -852,12 +865,15 @@ public class Game : MonoBehaviour
     private void WriteStatistics()
     {
         OptionsStorage.MaxDistance = Player.Instance.Distance;
-        OptionsStorage.TotalDistance += Player.Instance.Distance;
+        OptionsStorage.TotalDistance += Player.Instance.Distance - _writtenDistance;
         OptionsStorage.MaxEnemiesKilled = _killsCount;
-        OptionsStorage.TotalKills += _killsCount;
+        OptionsStorage.TotalKills += _killsCount - _writtenKills;
         OptionsStorage.RubiesCollected = _rubiesCollected;
-        OptionsStorage.TotalRubiesCollected += _rubiesCollected;
+        OptionsStorage.TotalRubiesCollected += _rubiesCollected - _writtenRubies;
         OptionsStorage.MaxEnemiesKilledMachete = _killsCountWithMachete;
+        _writtenDistance = Player.Instance.Distance;
+        _writtenKills = _killsCount;
+        _writtenRubies = _rubiesCollected;
     }
 
     public static void LoadMainMenu()

@@ -368,12 +368,12 @@ public class Player : Mobility
             }
         }
 
-        var localProjection = prevPlace.transform.InverseTransformPoint(transform.position).x;
+        var localProjection = prevPlace != null ? prevPlace.transform.InverseTransformPoint(transform.position).x : 0f;
 
         base.PlaceChanged(block, place, prevPlace);
         _oldPosition = transform.localPosition;
 
-        if (place.Smooth)
+        if (place.Smooth && prevPlace != null)
         {
             var r = Quaternion.FromToRotation(prevPlace.transform.forward, place.transform.forward);
 
@@ -576,7 +576,10 @@ public class Player : Mobility
             
             yield return new WaitForSeconds(0.2f);
         }
-        FinishCrouch();
+        if (_myCollider.direction == 2)
+        {
+            FinishCrouch();
+        }
     }
 
     private void FinishCrouch()
@@ -659,24 +662,28 @@ public class Player : Mobility
         Firearms weaponFirearms = Weapon as Firearms;
         if(weaponFirearms != null)
         {
+            var reloadTime = _model.animation.clip.length;
             if (Weapon is Handgun)
             {
                 _model.animation.Play("RunHandgunReload");
+                reloadTime = _model.animation["RunHandgunReload"].length;
             }
             else if (Weapon is Shotgun)
             {
                 _model.animation.Play("RunShotgunReload");
+                reloadTime = _model.animation["RunShotgunReload"].length;
             }
             else if (Weapon is GrenadeLauncherRGP40)
             {
                 var magazine = ((GrenadeLauncherRGP40)Weapon).MagazineGO;
                 _model.animation.Play("RunGrenadeLauncherReload");
+                reloadTime = _model.animation["RunGrenadeLauncherReload"].length;
                 this.DelayedStart(magazine.Dispose, 0.75f);
             }
             weaponFirearms.Reload();
             Audio.PlaySoundAudioClip(AudioContainer.Instance.Reload);
             IsReloading = true;
-            this.DelayedStart(() => { IsReloading = false; }, _model.animation.clip.length );
+            this.DelayedStart(() => { IsReloading = false; }, reloadTime );
         }
     }
 
@@ -947,9 +954,9 @@ public class Player : Mobility
         if (rigidBody)
         {
             rigidBody.isKinematic = (false);
+            rigidBody.AddForce(0,1, 13, ForceMode.Impulse);
+            rigidBody.AddTorque(UnityEngine.Random.onUnitSphere, ForceMode.Impulse);
         }
-        rigidBody.AddForce(0,1, 13, ForceMode.Impulse);
-        rigidBody.AddTorque(UnityEngine.Random.onUnitSphere, ForceMode.Impulse);
 
         item.transform.parent = Place.transform;
         _model.PlayThrowItem();
