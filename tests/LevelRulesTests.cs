@@ -53,9 +53,18 @@ public class LevelRulesTests : LevelPlay
     [Fact]
     public void ALootPickupFollowsOneToThreeKillsFromAfarAndNoneFromClose()
     {
-        using (var game = Start(5, "Tutorial\t0"))
+        using (var game = Start(1, "Tutorial\t0"))
         {
             game.Inside(KillFarAndNear);
+        }
+    }
+
+    [Fact]
+    public void AWerewolfStrikesWithTheAttackItWasGiven()
+    {
+        using (var game = Start(1, "Tutorial\t0"))
+        {
+            game.Inside(WerewolvesAttack);
         }
     }
 
@@ -174,6 +183,19 @@ public class LevelRulesTests : LevelPlay
             Assert.InRange(loots[i] - loots[i - 1], 2, 4);
         }
         Assert.InRange(12 - loots.Last(), 0, 3);
+    }
+
+    // Each werewolf plays the attack it picked when it was made, so its hit comes at that attack's time.
+    private static void WerewolvesAttack()
+    {
+        var canyon = ((RoadController)Object.FindObjectOfType(typeof(RoadController))).ResourcesDict["Canyon"];
+        for (var i = 0; i < 6; i++)
+        {
+            var model = Enemy.BuildEnemy<Werewolf>(canyon).GetComponentInChildren<WerewolfModelController>();
+            model.Attack();
+            var third = model.animation["Attack3"];
+            Assert.Equal((third.enabled ? 15 : 8) / third.clip.frameRate, model.GetAttackAnimationLenght(), 3);
+        }
     }
 
     // Kills a new monster standing the given distance ahead of the player; true when a pickup was left behind.

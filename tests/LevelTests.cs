@@ -36,7 +36,7 @@ public class LevelTests : LevelPlay
     [Fact]
     public void TheRoadIsBuiltAheadThroughCanyonMinesAndRiverWithoutErrors()
     {
-        using (var game = Start(1, "Tutorial\t0", "ZoneChangeDistance\t300"))
+        using (var game = Start(7, "Tutorial\t0", "ZoneChangeDistance\t300"))
         {
             game.Inside(GodMode);
             var blocks = new HashSet<string>();
@@ -80,7 +80,7 @@ public class LevelTests : LevelPlay
     {
         var prefs = Launch.Prefs("Tutorial\t0", "Picked_Shotgun\t1", "Picked_Handgun\t1", "RoundCount_Handgun\t20", "Picked_GrenadeLauncherRGP40\t1", "RoundCount_GrenadeLauncherRGP40\t6");
         string screen;
-        using (var game = Start(prefs, 5))
+        using (var game = Start(prefs, 1))
         {
             See(game, "weapon GrenadeLauncherRGP40 6:0", "[HandgunBtn: 8:12]");
             See(game, "weapon GrenadeLauncherRGP40 " + (6 - ShootEnemy(game)) + ":0");
@@ -124,18 +124,18 @@ public class LevelTests : LevelPlay
     [Fact]
     public void ObstaclesHitForTenUnlessDodgedAndThePitAndTheRiverCostTen()
     {
-        using (var game = Start(11, "Tutorial\t0"))
+        using (var game = Start(12, "Tutorial\t0"))
         {
             PassObstacle(game, "Threshold", null, -10, "Stumble");
             PassObstacle(game, "Overhang", null, -10, "Crouch");
             PassObstacle(game, "Overhang", "swipe down", 0, "Crouch");
         }
-        using (var game = Start(8, "Tutorial\t0"))
+        using (var game = Start(20, "Tutorial\t0"))
         {
             PassObstacle(game, "PitFork", null, -10, "Fall");
             Assert.Contains("block Cave,", Until(game, "block (?!PitFork)"));
         }
-        using (var game = Start(8, "Tutorial\t0"))
+        using (var game = Start(20, "Tutorial\t0"))
         {
             PassObstacle(game, "PitFork", "swipe up", 0, "Jump");
             Assert.Contains("block LeftTurn,", Until(game, "block (?!PitFork)"));
@@ -150,7 +150,7 @@ public class LevelTests : LevelPlay
     [Fact]
     public void RubiesWeaponsAidKitsAndAmmoArePickedUp()
     {
-        using (var game = Start(7, "Tutorial\t0"))
+        using (var game = Start(3, "Tutorial\t0"))
         {
             var found = Until(game, "You found");
             Assert.Contains("\"You found Handgun Weapon\"", found);
@@ -162,7 +162,9 @@ public class LevelTests : LevelPlay
             Assert.True(Number(run, "rubies") > 0);
             Assert.Contains("\"" + Number(run, "rubies") + "\"", run);
 
-            var health = Number(run, "health");
+            // aid kits are laid out only for a player at 30 health or less; from there on he takes no more damage
+            var health = Number(Until(game, screen => Number(screen, "health") <= 30, "health at 30"), "health");
+            game.Inside(GodMode);
             Until(game, screen =>
                 {
                     var now = Number(screen, "health");

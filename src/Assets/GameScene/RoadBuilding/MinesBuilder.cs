@@ -76,7 +76,8 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
     {
         while (true)
         {
-            for (int i = 0; i < (Game.IsPostTutorialRun ? 2 : Random.Range(4, 8)); i++)
+            int caves = Game.IsPostTutorialRun ? 2 : Random.Range(4, 8);
+            for (int i = 0; i < caves; i++)
             {
                 var cave = Cave.BuildCave(Common, Area);
                 if (i > 0)
@@ -122,6 +123,10 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
 
     private void OnPassageBlockEnter(BlockBase @base, Mobility mobility)
     {
+        if (@base.Builder != this || !(@base is Passage) || mobility != Player)
+        {
+            return;
+        }
         BlockBase.Enter -= OnPassageBlockEnter;
         Debug.Log("change texture pack, current index " + Zone);
         Controller.ChangeZoneDistance = Player.Distance + OptionsStorage.ZoneChangeDistance;
@@ -228,7 +233,7 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
         {
             maxCount = 4;
         }
-        else if (!global::Player.Instance.Weapons.Has<Shotgun>() && maxCount > 2)
+        if (!global::Player.Instance.Weapons.Has<Shotgun>() && maxCount > 2)
         {
             maxCount = 2;
         }

@@ -81,6 +81,10 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
 
     private void OnPassageBlockEnter(BlockBase @base, Mobility mobility)
     {
+        if (@base.Builder != this || !(@base is Passage) || mobility != Player)
+        {
+            return;
+        }
         BlockBase.Enter -= OnPassageBlockEnter;
         Debug.Log("change texture pack, current index "+Zone);
         Controller.ChangeZoneDistance = Player.Distance + OptionsStorage.ZoneChangeDistance;
@@ -112,7 +116,8 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
 
     private IEnumerable<BlockBase> BuildObstacles()
     {
-        for (int j = 0; j < NGUITools.RandomRange(1, 3); j++)
+        var obstacles = NGUITools.RandomRange(1, 3);
+        for (int j = 0; j < obstacles; j++)
         {
             yield return ObstacleBlock.BuildObstacle(Common, Area);
             var simpleBlock = BuildTransition();
@@ -261,7 +266,7 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
         {
             max = 4;
         }
-        else if (!Player.Instance.Weapons.OfType<Shotgun>().Any() && max > 2)
+        if (!Player.Instance.Weapons.OfType<Shotgun>().Any() && max > 2)
         {
             max = 2;
         }
@@ -294,12 +299,14 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
         while (true)
         {
             Turn turn = Area.Turns.OfType<LeftTurn>().GetRandomItem();
-            for (int i = 0; i < NGUITools.RandomRange(2, 4); i++)
+            var turns = NGUITools.RandomRange(2, 4);
+            for (int i = 0; i < turns; i++)
             {
                 yield return BlockBase.BuildBlock(turn, Common, Area);
             }
             turn = Area.Turns.OfType<RightTurn>().GetRandomItem();
-            for (int i = 0; i < NGUITools.RandomRange(2, 4); i++)
+            turns = NGUITools.RandomRange(2, 4);
+            for (int i = 0; i < turns; i++)
             {
                 yield return BlockBase.BuildBlock(turn, Common, Area);
             }

@@ -6,13 +6,16 @@ using UnityEngine;
 public class Pieces : FX {
     IEnumerable<Rigidbody> _rigidbodies;
     Vector3[] _positions;
+    Quaternion[] _rotations;
 
     void Awake() {
         _rigidbodies = GetComponentsInChildren<Rigidbody>();
 
         _positions = new Vector3[_rigidbodies.Count()];
+        _rotations = new Quaternion[_positions.Length];
         for (int i = 0; i < _positions.Length; i++) {
             _positions[i] = _rigidbodies.ElementAt(i).transform.localPosition;
+            _rotations[i] = _rigidbodies.ElementAt(i).transform.localRotation;
         }
     }
 
@@ -20,6 +23,7 @@ public class Pieces : FX {
         for (int i = 0; i < _positions.Length; i++) {
             if (_rigidbodies.ElementAt(i)) {
                 _rigidbodies.ElementAt(i).transform.localPosition = _positions[i];
+                _rigidbodies.ElementAt(i).transform.localRotation = _rotations[i];
                 _rigidbodies.ElementAt(i).useGravity = false;
             }
         }

@@ -33,7 +33,6 @@ public class TutorialOrc : Orc{
 
     public override void Idle() {
         base.Idle();
-        StartCoroutine(IdleWalkCoroutine());
     }
 
     protected override IEnumerator IdleWalkCoroutine() {

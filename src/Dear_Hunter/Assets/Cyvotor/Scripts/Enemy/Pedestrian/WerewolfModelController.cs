@@ -60,7 +60,6 @@ public class WerewolfModelController : EnemyModelController
     }
 
     public void Attack() {
-        AttackName = "Attack3";
         animation.CrossFade(AttackName);
         print(AttackName);
     }
