@@ -88,6 +88,15 @@ public class LevelRulesTests : LevelPlay
         }
     }
 
+    [Fact]
+    public void ABuilderForAForkOffThePlayersWayEndsWhenHeEntersAnotherBlock()
+    {
+        using (var game = Start(1, "Tutorial\t0"))
+        {
+            game.Inside(LeaveForksBehind);
+        }
+    }
+
     private static void HitToDeath()
     {
         var player = Player.Instance;
@@ -210,6 +219,25 @@ public class LevelRulesTests : LevelPlay
         var loot = Object.FindObjectsOfType(typeof(PickUp)).Except(before).Cast<PickUp>().ToList();
         Assert.True(loot.All(p => p is Ruby), "without firearms and with health over 30 the loot is a ruby");
         return loot.Count > 0;
+    }
+
+    // A pit's and a river's builder, made for forks that don't lie on the player's way, end as he enters his next
+    // block: a fork put back in the pool and handed out again must not keep the old builder.
+    private static void LeaveForksBehind()
+    {
+        var controller = (RoadController)Object.FindObjectOfType(typeof(RoadController));
+        var canyon = controller.ResourcesDict["Canyon"];
+        var pit = Fork.BuildFork<PitFork>(canyon.Forks.OfType<PitFork>().First(), controller.Common, canyon);
+        var river = Fork.BuildFork<RiverFork>(canyon.Forks.OfType<RiverFork>().First(), controller.Common, canyon);
+        pit.transform.position = river.transform.position = Vector3.down * 1000f;
+        var builders = new BlockBase.Transition.RoadBuilderBase[] { new MinesBuilder(controller, 0, pit.BottomTransition), new RiverBuilder(controller, 0, river.RiverTransition) };
+        var block = Player.Instance.Block;
+        while (Player.Instance.Block == block)
+        {
+            Engine.Step(1f / 30f);
+        }
+        Assert.Empty(controller.Builders.Intersect(builders));
+        Assert.Empty(Engine.Errors);
     }
 
     private static void EnterThresholdPaused()

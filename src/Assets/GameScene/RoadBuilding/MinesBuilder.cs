@@ -54,7 +54,7 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
 
     private void BlockBaseOnEnterCheckDispose(BlockBase blockBase, Mobility mobility)
     {
-        if (!_last.Current.Enabled)
+        if (!_last.Current.Enabled || (mobility == Player && !_last.Current.IterateToFirst().Contains(blockBase)))
         {
             Dispose(true);
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class RiverBuilder : BlockBase.Transition.RoadBuilder<RiverResources>
@@ -46,7 +47,7 @@ public class RiverBuilder : BlockBase.Transition.RoadBuilder<RiverResources>
 
     private void BlockBaseOnEnterCheckDispose(BlockBase blockBase, Mobility mobility)
     {
-        if (!_last.Current.Enabled)
+        if (!_last.Current.Enabled || (mobility == Player && !_last.Current.IterateToFirst().Contains(blockBase)))
         {
             // builder OnEnter but we already used an exitpath so dispose builder
             Dispose(true);
