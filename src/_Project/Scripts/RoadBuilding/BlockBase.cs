@@ -146,7 +146,7 @@ public abstract class BlockBase : Cacheable
                 Count = path.Count;
                 if (path.Any(b => b == Player.Block))
                 {
-                    var trimCount = (uint) (Player.Block - path.Last());
+                    var trimCount = Player.Block - path.Last();
                     if (trimCount > KeepAfterPlayer)
                         Trim((int) trimCount - 1, path);
                     _pathVisibility = 0;
@@ -227,12 +227,10 @@ public abstract class BlockBase : Cacheable
 
             public IEnumerable<BlockBase> BuildSimpleRoad(int count)
             {
-                BlockBase block = null;
                 for (int i = 0; i < count; i++)
                 {
                     var road = Road.BuildRoad(Common, _area);
                     yield return road;
-                    block = road;
                 }
             }
 
@@ -289,7 +287,7 @@ public abstract class BlockBase : Cacheable
                     throw new ArgumentNullException("block");
 
                 block.transform.position = transition == null ? StartPosition : transition.ExitAnchor.position;
-                block.transform.rotation = transition == null ? Quaternion.LookRotation(Vector3.forward) : Quaternion.LookRotation(transition.ExitAnchor.forward);
+                block.transform.rotation = transition == null ? StartRotation : Quaternion.LookRotation(transition.ExitAnchor.forward);
                 Add(block, transition);
                 block.ZoneTexture = Zone;
                 return block;
@@ -559,7 +557,7 @@ public abstract class BlockBase : Cacheable
             if (p.Start)
             {
                 p.TriggerEnter += OnPlaceOnTriggerEnter;
-                Size = (((BoxCollider)p.collider)).size;
+                Size = ((BoxCollider)p.collider).size;
             }
             if (p.Finish)
             {
@@ -593,8 +591,8 @@ public abstract class BlockBase : Cacheable
             var used = decPlaces.GetRandomItems(decPlaces.Count() / 3 + 1);
             foreach (var p in used)
             {
-                var f = Decoration.BuildDecoration(level);
-                f.SetBlock(this, transform.InverseTransformPoint(p.transform.position), Quaternion.AngleAxis(UnityEngine.Random.Range(0, 360), Vector3.up)); Object.Destroy(f);
+                var decoration = Decoration.BuildDecoration(level);
+                decoration.SetBlock(this, transform.InverseTransformPoint(p.transform.position), Quaternion.AngleAxis(UnityEngine.Random.Range(0, 360), Vector3.up)); Object.Destroy(decoration);
             }
         }
     }
