@@ -121,9 +121,9 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
         }
     }
 
-    private void OnPassageBlockEnter(BlockBase @base, Mobility mobility)
+    private void OnPassageBlockEnter(BlockBase blockBase, Mobility mobility)
     {
-        if (@base.Builder != this || !(@base is Passage) || mobility != Player)
+        if (blockBase.Builder != this || !(blockBase is Passage) || mobility != Player)
         {
             return;
         }
@@ -135,7 +135,7 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
     private void BuildRubies(BlockBase block)
     {
         var rubies = PickUp.BuildPickUp<Ruby>(Common, (int)(block.GetPickUpCount() * 0.8f));
-        var positions = block.GetPickUpPositions(0.5f, Random.Range(-1f, 1f));
+        var positions = block.GetPickUpPositions(PickUp.FloatingHeight, Random.Range(-1f, 1f));
         ModifyPickupPositions(positions);
         PickUp.SetBlockForSequence(block, rubies, positions);
     }
@@ -186,17 +186,17 @@ public class MinesBuilder : BlockBase.Transition.RoadBuilder<MinesResources>
                 break;
             case 3:
                 var handguns = PickUp.BuildPickUp<HandgunPickup>(Common, block.GetPickUpCount());
-                var handgunPositions = block.GetPickUpPositions(0.5f, Random.Range(-1f, 1f));
+                var handgunPositions = block.GetPickUpPositions(PickUp.FloatingHeight, Random.Range(-1f, 1f));
                 PickUp.SetBlockForSequence(block, handguns, handgunPositions);
                 break;
             case 4:
                 var shotguns = PickUp.BuildPickUp<ShotgunPickup>(Common, block.GetPickUpCount());
-                var shotgunPositions = block.GetPickUpPositions(0.5f, Random.Range(-1f, 1f));
+                var shotgunPositions = block.GetPickUpPositions(PickUp.FloatingHeight, Random.Range(-1f, 1f));
                 PickUp.SetBlockForSequence(block, shotguns, shotgunPositions);
                 break;
             case 5:
                 var launchers = PickUp.BuildPickUp<GrenadeLauncherRGP40Pickup>(Common, block.GetPickUpCount());
-                var launcherPositions = block.GetPickUpPositions(0.5f, Random.Range(-1f, 1f));
+                var launcherPositions = block.GetPickUpPositions(PickUp.FloatingHeight, Random.Range(-1f, 1f));
                 PickUp.SetBlockForSequence(block, launchers, launcherPositions);
                 break;
         }

@@ -73,15 +73,15 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
                 var nextZone = passage.Transfer;
                 BlockBase.Enter += OnPassageBlockEnter;
                 yield return passage;
-                var nextBuilder = new MinesBuilder(Controller, Zone == 4 ? 0 : Zone+1, nextZone);
+                new MinesBuilder(Controller, Zone == 4 ? 0 : Zone+1, nextZone);
                 yield break;
             }
         }
     }
 
-    private void OnPassageBlockEnter(BlockBase @base, Mobility mobility)
+    private void OnPassageBlockEnter(BlockBase blockBase, Mobility mobility)
     {
-        if (@base.Builder != this || !(@base is Passage) || mobility != Player)
+        if (blockBase.Builder != this || !(blockBase is Passage) || mobility != Player)
         {
             return;
         }
@@ -316,17 +316,17 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
     private void BuildRubies(BlockBase block)
     {
         var rubies = PickUp.BuildPickUp<Ruby>(Common, block.GetPickUpCount());
-        var coordinates = block.GetPickUpPositions(0.5f, UnityEngine.Random.Range(-1f, 1f));
+        var coordinates = block.GetPickUpPositions(PickUp.FloatingHeight, UnityEngine.Random.Range(-1f, 1f));
         ModifyPickupPositions(coordinates);
         PickUp.SetBlockForSequence(block, rubies, coordinates);
     }
 
     private void BuildPickup(BlockBase block)
     {
-        var line = Player.Instance.Health <= 30 ? 1 : 2;
-        var iter = Player.Instance.Distance > OptionsStorage.GrenadeDistanceAvailability || Player.Instance.Weapons.OfType<GrenadeLauncherRGP40>().Any() ? 5 :
+        var minKind = Player.Instance.Health <= 30 ? 1 : 2;
+        var maxKind = Player.Instance.Distance > OptionsStorage.GrenadeDistanceAvailability || Player.Instance.Weapons.OfType<GrenadeLauncherRGP40>().Any() ? 5 :
             (Player.Instance.Distance > OptionsStorage.ShotgunDistanceAvailability || Player.Instance.Weapons.OfType<Shotgun>().Any() ? 4 : 3);
-        switch (NGUITools.RandomRange(line, iter))
+        switch (NGUITools.RandomRange(minKind, maxKind))
         {
             case 1:
                 var firstAid = PickUp.BuildPickUp<AidKit>(Common, 1).Single();
@@ -337,14 +337,14 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
                 break;
             case 3:
                 var shellsH = PickUp.BuildPickUp<HandgunPickup>(Common, block.GetPickUpCount());
-                var coordinatesH = block.GetPickUpPositions(0.5f, UnityEngine.Random.Range(-1f, 1f));
+                var coordinatesH = block.GetPickUpPositions(PickUp.FloatingHeight, UnityEngine.Random.Range(-1f, 1f));
                 PickUp.SetBlockForSequence(block, shellsH, coordinatesH);
                 break;
             case 4:
                 if (OptionsStorage.GetPickedWeapon(Common.PickUps.Handgun))
                 {
                     var shellsS = PickUp.BuildPickUp<ShotgunPickup>(Common, block.GetPickUpCount());
-                    var coordinatesS = block.GetPickUpPositions(0.5f, UnityEngine.Random.Range(-1f, 1f));
+                    var coordinatesS = block.GetPickUpPositions(PickUp.FloatingHeight, UnityEngine.Random.Range(-1f, 1f));
                     PickUp.SetBlockForSequence(block, shellsS, coordinatesS);
                 }
                 else
@@ -356,7 +356,7 @@ public class CanyonBuilder : BlockBase.Transition.RoadBuilder<CanyonResources>
                 if (OptionsStorage.GetPickedWeapon(Common.PickUps.Shotgun))
                 {
                     var shellsG = PickUp.BuildPickUp<GrenadeLauncherRGP40Pickup>(Common, block.GetPickUpCount());
-                    var coordinatesG = block.GetPickUpPositions(0.5f, UnityEngine.Random.Range(-1f, 1f));
+                    var coordinatesG = block.GetPickUpPositions(PickUp.FloatingHeight, UnityEngine.Random.Range(-1f, 1f));
                     PickUp.SetBlockForSequence(block, shellsG, coordinatesG);
                 }
                 else
