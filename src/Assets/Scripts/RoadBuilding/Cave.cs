@@ -20,23 +20,23 @@ public class Cave : Straight
             bar.transform.rotation = transform.rotation;
             Destroy(bar);
         }
-        var dec = Decoration.Build(minesLevel.Stalaktit);
-        dec.Put(this, 6);
-        Destroy(dec);
+        var stalactite = Decoration.Build(minesLevel.Stalaktit);
+        stalactite.Put(this, 6);
+        Destroy(stalactite);
         if (UnityEngine.Random.value < 0.5f)
         {
-            var dec1 = Decoration.Build(minesLevel.Railway);
-            dec1.transform.parent = transform;
-            dec1.transform.localPosition = Vector3.zero;
-            dec1.transform.rotation = transform.rotation;
-            Destroy(dec1);
+            var railway = Decoration.Build(minesLevel.Railway);
+            railway.transform.parent = transform;
+            railway.transform.localPosition = Vector3.zero;
+            railway.transform.rotation = transform.rotation;
+            Destroy(railway);
         }
         base.Init(level);
     }
 
     protected override void SetZoneTexture(int index)
     {
-        var rend = transform.Find("Model/Mesh").GetComponent<Renderer>();
+        var rend = transform.Find(ModelTransformName + "/Mesh").GetComponent<Renderer>();
         rend.material = ZonesResources.Instance.Mines[index];
     }
 }

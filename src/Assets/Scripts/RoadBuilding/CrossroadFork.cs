@@ -19,7 +19,7 @@ public abstract class CrossroadFork : Fork
     public Transition RightTransition { get; private set; }
 
     protected override void SetZoneTexture(int index) {
-        var rend = transform.Find("Model/Mesh").GetComponent<Renderer>();
+        var rend = transform.Find(ModelTransformName + "/Mesh").GetComponent<Renderer>();
         if (Builder is CanyonBuilder) {
             rend.materials = new [] {ZonesResources.Instance.Canyons[index], ZonesResources.Instance.Canyon2Mines[index]};
         } else if (Builder is MinesBuilder) {
