@@ -6,9 +6,7 @@ public abstract class ObstacleBlock : BlockBase
 
     public static ObstacleBlock BuildObstacle(CommonResources common, LevelResources level)
     {
-        int i = NGUITools.RandomRange(1, 2);
-
-        switch (i)
+        switch (NGUITools.RandomRange(1, 2))
         {
             case 1:
                 return Overhang.BuildOverhang(common, level);

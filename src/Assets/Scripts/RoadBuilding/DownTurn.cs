@@ -21,6 +21,6 @@ public class DownTurn : Turn
 
     public override int GetPickUpCount()
     {
-        return Mathf.CeilToInt(20f);
+        return 20;
     }
 }

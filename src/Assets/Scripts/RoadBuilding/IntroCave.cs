@@ -17,7 +17,7 @@ public class IntroCave : Straight {
             var dec = Decoration.Build(introLevel.Stalaktit);
             dec.Put(this, 6);
         }
-        var prefab = ((IntroResources)level).FallingStone;
+        var prefab = introLevel.FallingStone;
         for (int i = 0; i < 4; i++)
         {
             var stone = FallingStone.Create(prefab, this);

@@ -25,6 +25,6 @@ public class UpTurn : Turn
 
     public override int GetPickUpCount()
     {
-        return Mathf.CeilToInt(20f);
+        return 20;
     }
 }
