@@ -13,7 +13,7 @@ public abstract class Entity : Cacheable
             throw new System.ArgumentNullException("place");
         }
 
-        if (place.Block.Enabled == false) {
+        if (!place.Block.Enabled) {
             throw new System.InvalidOperationException(
                 "Trying set entity to cached block! Block: " + place.Block + ", Entity: " + this);
         }

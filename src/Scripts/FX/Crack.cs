@@ -17,7 +17,7 @@ public class Crack : FX
         _projector.fieldOfView = Random.Range(30, 60);
         transform.localRotation = Quaternion.Euler(Random.Range(-20, 20), Random.Range(0, 359), Random.Range(-10, 10));
         transform.localPosition = new Vector3(0, 5.0f, Random.Range(0, place.Size.z));
-        if (Enabled == false) {
+        if (!Enabled) {
             Enabled = true;
         }
 
