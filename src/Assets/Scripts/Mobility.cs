@@ -20,7 +20,7 @@ public abstract class Mobility : Entity
 
 		Vector3 position = this.Velocity * Time.deltaTime + this.transform.localPosition;
 		position.Set(Mathf.Clamp(position.x, -(this.Place.Size.x / 2), this.Place.Size.x / 2), 
-			this is Flying ? Mathf.Clamp(position.y, 1.5f, this.Place.Size.y - (0.5f)) : 0f,
+			this is Flying ? Mathf.Clamp(position.y, 1.5f, this.Place.Size.y - 0.5f) : 0f,
 			position.z);
 		
 		this.transform.localPosition = position;
