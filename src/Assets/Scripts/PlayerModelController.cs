@@ -234,8 +234,7 @@ public class PlayerModelController : MonoBehaviour
     
     private string[] GetAnimations(string key)
     {
-        string[] res                                    = animation.Cast<AnimationState>().Where(a => a.name.StartsWith(key, StringComparison.InvariantCultureIgnoreCase)).Select(a => a.name).ToArray();
-        return res;
+        return animation.Cast<AnimationState>().Where(a => a.name.StartsWith(key, StringComparison.InvariantCultureIgnoreCase)).Select(a => a.name).ToArray();
     }
     
 	public float PlayRandomJump()
