@@ -209,33 +209,33 @@ public class Player : Mobility
             print(places);
             throw new Exception("Player run away from Road! Places: " + places);
         }
-        var deltaVelocity = Velocity;
-        if (deltaVelocity.z < NominalRunSpeed && !IsDied)
+        var velocity = Velocity;
+        if (velocity.z < NominalRunSpeed && !IsDied)
         {
-            deltaVelocity += RunVelocity * Time.deltaTime;   
+            velocity += RunVelocity * Time.deltaTime;   
         }
-        else if (deltaVelocity.z > NominalRunSpeed)
+        else if (velocity.z > NominalRunSpeed)
         {
-            deltaVelocity -= RunVelocity * Time.deltaTime;
+            velocity -= RunVelocity * Time.deltaTime;
         }
 
         if (transform.localPosition.y > Place.GroundOffset + 0.1)
         {
-            deltaVelocity += GVelocity * Time.deltaTime;
+            velocity += GVelocity * Time.deltaTime;
         }
 
         if (transform.localPosition.y < Place.GroundOffset - 0.1)
         {
             if (State == PlayerState.Fall && !IsDied)
             {
-                deltaVelocity.z = NominalRunSpeed;
+                velocity.z = NominalRunSpeed;
                 Run();
             }
             transform.localPosition = new Vector3(transform.localPosition.x, Place.GroundOffset, transform.localPosition.z);
-            deltaVelocity.y = 0;
+            velocity.y = 0;
         }
 
-        var newPosition = transform.localPosition + deltaVelocity * Time.deltaTime;
+        var newPosition = transform.localPosition + velocity * Time.deltaTime;
         newPosition.x = Deviation + XTurnSmoothing;
 
         Distance += Vector3.Distance(newPosition, _oldPosition);
@@ -250,7 +250,7 @@ public class Player : Mobility
             transform.localPosition = newPosition;
         }
 
-        Velocity = deltaVelocity;
+        Velocity = velocity;
 	}
     /// <summary>
     /// Событие, вызываемое, когда персонаж заканчивает приседание
@@ -375,9 +375,7 @@ public class Player : Mobility
 
         if (place.Smooth && prevPlace != null)
         {
-            var r = Quaternion.FromToRotation(prevPlace.transform.forward, place.transform.forward);
-
-            SmoothRotation(r);
+            SmoothRotation(Quaternion.FromToRotation(prevPlace.transform.forward, place.transform.forward));
         }
         else
         {
@@ -385,8 +383,7 @@ public class Player : Mobility
         }
         if (prevPlace != null)
         {
-            var k = localProjection * (place.Size.x / prevPlace.Size.x);
-            Deviation = k;
+            Deviation = localProjection * (place.Size.x / prevPlace.Size.x);
         }
     }
 
@@ -396,8 +393,8 @@ public class Player : Mobility
         {
             return;
         }     
-        const float o = 0.7f;
-        var xTurnSmoothingOptimal = newRotation.eulerAngles.y > 180 ? o : -o;
+        const float peakOffset = 0.7f;
+        var xTurnSmoothingOptimal = newRotation.eulerAngles.y > 180 ? peakOffset : -peakOffset;
         XTurnSmoothing = xTurnSmoothingOptimal / 3;
         _turnSmoothing = HOTween.To(this, 0.2f, new TweenParms().Prop("XTurnSmoothing", xTurnSmoothingOptimal).Ease(EaseType.EaseOutCirc).OnComplete(() =>
         {
@@ -953,7 +950,7 @@ public class Player : Mobility
         var rigidBody = item.GetComponentInChildren<Rigidbody>();
         if (rigidBody)
         {
-            rigidBody.isKinematic = (false);
+            rigidBody.isKinematic = false;
             rigidBody.AddForce(0,1, 13, ForceMode.Impulse);
             rigidBody.AddTorque(UnityEngine.Random.onUnitSphere, ForceMode.Impulse);
         }
