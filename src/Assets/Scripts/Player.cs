@@ -426,9 +426,9 @@ public class Player : Mobility
         {
             _model.animation.Stop();
             if (State == PlayerState.Crouch)
-            { _model.animation.CrossFade("Lie"); }
+            { _model.animation.CrossFade(PlayerModelController.Lie); }
             else
-            { _model.animation.CrossFade("FallBack"); }
+            { _model.animation.CrossFade(PlayerModelController.FallBack); }
             PlayerCameraTracker.Instance.CurrentCameraViewType = PlayerCameraTracker.CameraViewType.ThirdPersonUp;
             OnDied();
         }
@@ -662,19 +662,19 @@ public class Player : Mobility
             var reloadTime = _model.animation.clip.length;
             if (Weapon is Handgun)
             {
-                _model.animation.Play("RunHandgunReload");
-                reloadTime = _model.animation["RunHandgunReload"].length;
+                _model.animation.Play(PlayerModelController.RunHandgunReload);
+                reloadTime = _model.animation[PlayerModelController.RunHandgunReload].length;
             }
             else if (Weapon is Shotgun)
             {
-                _model.animation.Play("RunShotgunReload");
-                reloadTime = _model.animation["RunShotgunReload"].length;
+                _model.animation.Play(PlayerModelController.RunShotgunReload);
+                reloadTime = _model.animation[PlayerModelController.RunShotgunReload].length;
             }
             else if (Weapon is GrenadeLauncherRGP40)
             {
                 var magazine = ((GrenadeLauncherRGP40)Weapon).MagazineGO;
-                _model.animation.Play("RunGrenadeLauncherReload");
-                reloadTime = _model.animation["RunGrenadeLauncherReload"].length;
+                _model.animation.Play(PlayerModelController.RunGrenadeLauncherReload);
+                reloadTime = _model.animation[PlayerModelController.RunGrenadeLauncherReload].length;
                 this.DelayedStart(magazine.Dispose, 0.75f);
             }
             weaponFirearms.Reload();
@@ -705,14 +705,14 @@ public class Player : Mobility
             _model.PlaySwim(false);
         }
         State = PlayerState.Run;
-        _model.animation.CrossFade("Run");
+        _model.animation.CrossFade(PlayerModelController.Run);
         if (Weapon is Shotgun)
         {
-            _model.animation.CrossFade("RunShotgunRun");
+            _model.animation.CrossFade(PlayerModelController.RunShotgunRun);
         }
         else if (Weapon is GrenadeLauncherM79 || Weapon is GrenadeLauncherRGP40)
         {
-            _model.animation.CrossFade("RunGrenadeLauncherRun");
+            _model.animation.CrossFade(PlayerModelController.RunGrenadeLauncherRun);
         }
 
         OnRunned();
@@ -731,28 +731,28 @@ public class Player : Mobility
         {
             if (position.x - HUD.PlayerScreenProjection.x > Screen.width * 0.1f)
             {
-                attack = "RunMacheteSlashLeftToRight";
+                attack = PlayerModelController.RunMacheteSlashLeftToRight;
             }
             else if (HUD.PlayerScreenProjection.x - position.x > Screen.width * 0.1f)
             {
-                attack = "RunMacheteSlashRightToLeft";
+                attack = PlayerModelController.RunMacheteSlashRightToLeft;
             }
             else
             {
-                attack = "RunMacheteSlashMiddle";
+                attack = PlayerModelController.RunMacheteSlashMiddle;
             }   
         }
         else if (Weapon is Handgun)
         {
-            attack = "RunHandgunShoot";
+            attack = PlayerModelController.RunHandgunShoot;
         }
         else if (Weapon is Shotgun)
         {
-            attack = "RunShotgunShoot";
+            attack = PlayerModelController.RunShotgunShoot;
         }
         else
         {
-            attack = "RunGrenadeLauncherShoot";
+            attack = PlayerModelController.RunGrenadeLauncherShoot;
         }
 
         _model.animation.Stop(attack);
@@ -788,7 +788,7 @@ public class Player : Mobility
             OnJumpComplete();
         }
         Velocity = new Vector3(Velocity.x, Velocity.y, Velocity.z / 4);
-        _model.animation.Play("RunHit");
+        _model.animation.Play(PlayerModelController.RunHit);
         HealthDecrease(10);
         Crouch();
     }
@@ -808,7 +808,7 @@ public class Player : Mobility
     {
         HealthDecrease(10);
         if (IsDied)  {   return;    }
-        _model.animation.Play("Stumble");
+        _model.animation.Play(PlayerModelController.Stumble);
         State = PlayerState.Stumble;
         HOTween.To(this, 0.15f, new TweenParms().Prop(JumpHeightName, 0.4f).Ease(EaseType.EaseOutCirc).Loops(2, LoopType.Yoyo).OnComplete(OnJumpComplete));
     }
@@ -822,7 +822,7 @@ public class Player : Mobility
     public void Rebound(float boulderCenter)
     {
         Velocity = new Vector3(Velocity.x, Velocity.y, Velocity.z / 2);
-        _model.animation.Play(boulderCenter > 0 ? "SlideLeft" : "SlideRight");
+        _model.animation.Play(boulderCenter > 0 ? PlayerModelController.SlideLeft : PlayerModelController.SlideRight);
         PlayerController.Instance.Rebound(boulderCenter);
     }
 
@@ -897,11 +897,11 @@ public class Player : Mobility
     {
         if (prevWeapon is Shotgun)
         {
-            _model.animation.Stop("RunShotgunRun");
+            _model.animation.Stop(PlayerModelController.RunShotgunRun);
         }
         else if(prevWeapon is GrenadeLauncherM79 || prevWeapon is GrenadeLauncherRGP40)
         {
-            _model.animation.Stop("RunGrenadeLauncherRun");
+            _model.animation.Stop(PlayerModelController.RunGrenadeLauncherRun);
         }
 
         string anim = null;
@@ -909,21 +909,21 @@ public class Player : Mobility
         
         if (Weapon is Handgun)
         {
-            anim = "RunHandgunGet(Put)";
+            anim = PlayerModelController.RunHandgunGetPut;
         }
         else if (Weapon is Shotgun)
         {
-            anim = "RunShotgunOut";
-            anim2 = "RunShotgunRun";
+            anim = PlayerModelController.RunShotgunOut;
+            anim2 = PlayerModelController.RunShotgunRun;
         }
         else if (Weapon is GrenadeLauncherM79 || Weapon is GrenadeLauncherRGP40)
         {
-            anim = "RunShotgunOut";
-            anim2 = "RunGrenadeLauncherRun";
+            anim = PlayerModelController.RunShotgunOut;
+            anim2 = PlayerModelController.RunGrenadeLauncherRun;
         }
         else if (Weapon is Machete)
         {
-            anim = "RunShotgunOut";
+            anim = PlayerModelController.RunShotgunOut;
         }
         _model.animation.CrossFade(anim);
         if(string.IsNullOrEmpty(anim2) == false)
