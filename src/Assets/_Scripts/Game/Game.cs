@@ -165,7 +165,7 @@ public class Game : MonoBehaviour
                                  }
                              };
 
-        Flurry.LogEventWithParameters("Distance Run", flurryData);
+        Flurry.LogEventWithParameters(Constants.Flurry.DistanceRun, flurryData);
     }
 
     private void OnApplicationQuit()
@@ -221,7 +221,7 @@ public class Game : MonoBehaviour
                                          }
                                  };
 
-            Flurry.LogEventWithParameters("InApp clicked", flurryData);
+            Flurry.LogEventWithParameters(Constants.Flurry.InAppClick, flurryData);
         }
         else
         {
@@ -359,7 +359,7 @@ public class Game : MonoBehaviour
 
         flurryData["Distance"] = Distance.ToString();
 
-        Flurry.LogEventWithParameters("Death Statistics", flurryData);
+        Flurry.LogEventWithParameters(Constants.Flurry.DeathStatistics, flurryData);
         WriteStatistics();
     }
 
@@ -499,7 +499,7 @@ public class Game : MonoBehaviour
                                      }
                              };
 
-        Flurry.LogEventWithParameters("Distance Run", flurryData);
+        Flurry.LogEventWithParameters(Constants.Flurry.DistanceRun, flurryData);
 
         Dispose();
         Init();
@@ -568,7 +568,7 @@ public class Game : MonoBehaviour
                                                      }
                                              };
 
-                        Flurry.LogEventWithParameters("Weapon Found", flurryData);
+                        Flurry.LogEventWithParameters(Constants.Flurry.WeaponFound, flurryData);
                     }
                     else if (pickUp is GrenadeLauncherRGP40Pickup)
                     {
@@ -583,7 +583,7 @@ public class Game : MonoBehaviour
                                                      }
                                              };
 
-                        Flurry.LogEventWithParameters("Weapon Found", flurryData);
+                        Flurry.LogEventWithParameters(Constants.Flurry.WeaponFound, flurryData);
                     }
 
                     this.DelayedStart(ShowWeaponInfo, 0.5f);
@@ -889,9 +889,9 @@ public class Game : MonoBehaviour
                                      }
                              };
 
-        Flurry.LogEventWithParameters("Distance Run", flurryData);
+        Flurry.LogEventWithParameters(Constants.Flurry.DistanceRun, flurryData);
 
-        Application.LoadLevel("MainMenu");
+        Application.LoadLevel(Constants.Scenes.MainMenu);
     }
 
     private void HUDOnPauseClosed(HUD.Command command)
