@@ -137,7 +137,7 @@ public class Game : MonoBehaviour
         GameUI.IntroMovie.MovieEnded += d =>
                                                 {
                                                     GameUI.IntroMovie.Hide(0.5f);
-                                                    Init2();
+                                                    InitRun();
                                                 }; 
 
         Init();
@@ -494,8 +494,7 @@ public class Game : MonoBehaviour
                                  {"Distance", Distance.ToString()},
                                  {
                                      "Cause",
-                                     Constants.Flurry.DistanceRunParam.Replay.ToString
-                                         ()
+                                     Constants.Flurry.DistanceRunParam.Replay.ToString()
                                      }
                              };
 
@@ -541,7 +540,7 @@ public class Game : MonoBehaviour
                 Audio.PlayRandomAmmoPickup();
             }
         }
-        else if ((pickUp is WeaponPickup))
+        else if (pickUp is WeaponPickup)
         {
             var weapon = _player.Weapons.Find(w => w.name == pickUp.name);
             var weaponPickup = (WeaponPickup) pickUp;
@@ -654,11 +653,11 @@ public class Game : MonoBehaviour
         }
         else
         {
-            var mpw = _player.Weapons.GetMostPowerful();
-            if (mpw != weapon)
+            var mostPowerful = _player.Weapons.GetMostPowerful();
+            if (mostPowerful != weapon)
             {
-                _player.SetWeapon(mpw);
-                GameUI.HUD.SetWeapon(mpw);
+                _player.SetWeapon(mostPowerful);
+                GameUI.HUD.SetWeapon(mostPowerful);
             }
         }
     }
@@ -695,11 +694,11 @@ public class Game : MonoBehaviour
         }
         else
         {
-            Init2();
+            InitRun();
         }
     }
 
-    private void Init2()
+    private void InitRun()
     {
         if (OptionsStorage.Tutorial)
         {
@@ -761,8 +760,7 @@ public class Game : MonoBehaviour
     {
         GameUI.HUD.Hide(0);
         PlayerController.Instance.Enabled = false;
-        Movie movie = GameUI.IntroMovie;
-        movie.Play();
+        GameUI.IntroMovie.Play();
     }
 
     private void TutorialOnSkip(Tutorial tutorial)
