@@ -170,10 +170,10 @@ public abstract class Firearms : Weapon
 
 		List<Enemy> targets = GetTargets(ray).ToList();
 		Vector3 hitPoint = Vector3.zero;
-		Enemy tmpEnemy = targets.FirstOrDefault();
-		if (tmpEnemy != null)
+		Enemy firstTarget = targets.FirstOrDefault();
+		if (firstTarget != null)
 		{
-			hitPoint = tmpEnemy.transform.position;
+			hitPoint = firstTarget.transform.position;
 		}
 		else
 		{
@@ -269,10 +269,10 @@ public abstract class Firearms : Weapon
 		}
 		else
 		{
-			int temp = Magazine + amount;
-			if (temp <= MagazineCapacity)
+			int newMagazine = Magazine + amount;
+			if (newMagazine <= MagazineCapacity)
 			{
-				Magazine = temp;
+				Magazine = newMagazine;
 			}
 			else
 			{
