@@ -7,7 +7,7 @@ public abstract class Coldarms : Weapon
     protected virtual IEnumerable<Enemy> GetTargets(Ray direction)
     {
         RaycastHit hit;
-        if (Physics.Raycast(direction, out hit, ActionRange, (int)Constants.EnemyTargetLayerMask) &&
+        if (Physics.Raycast(direction, out hit, ActionRange, Constants.EnemyTargetLayerMask) &&
             Enemy.IsTargetTrigger(hit.collider))
         {
             yield return Entity.GetEntity<Enemy>(hit.collider);
@@ -16,20 +16,20 @@ public abstract class Coldarms : Weapon
 
     public override void UseWeapon(Vector2 position, float time = 0.0f)
     {
-        var ray = UnityEngine.Camera.main.ScreenPointToRay(position);
+        var ray = Camera.main.ScreenPointToRay(position);
         foreach (var item in GetTargets(ray))
         {
             DoHit(item, this);
         }
 
-        var lp = UnityEngine.Camera.mainCamera.WorldToScreenPoint(transform.position);
-        if (Mathf.Abs(lp.x - position.x) > Screen.width * 0.1f)
+        var weaponScreenPoint = Camera.mainCamera.WorldToScreenPoint(transform.position);
+        if (Mathf.Abs(weaponScreenPoint.x - position.x) > Screen.width * 0.1f)
         {
-            HUD.ShowBladeTrail(lp, position);
+            HUD.ShowBladeTrail(weaponScreenPoint, position);
         }
         else
         {
-            HUD.ShowBladeTrail(position, lp);
+            HUD.ShowBladeTrail(position, weaponScreenPoint);
         }
 
         base.UseWeapon(position, time);
