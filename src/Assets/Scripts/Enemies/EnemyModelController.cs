@@ -6,13 +6,11 @@ public abstract class EnemyModelController : MonoBehaviour {
     protected string AttackName;
 
     protected string[] GetAnimations(string key) {
-        var animations = animation
+        return animation
             .Cast<AnimationState>()
             .Where(a => a.name.StartsWith(key, System.StringComparison.InvariantCultureIgnoreCase))
             .Select(a => a.name)
             .ToArray();
-
-        return animations;
     }
 
     void OnDisable() {

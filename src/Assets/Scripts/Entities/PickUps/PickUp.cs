@@ -31,9 +31,7 @@ public abstract class PickUp : Entity
         }
         else if (typeof(T) == typeof(Ruby))
         {
-            IEnumerable<PickUp> pickups = CreatePickUps<Ruby>(common.PickUps.Ruby, count).Cast<PickUp>();
-
-            result = pickups;
+            result = CreatePickUps<Ruby>(common.PickUps.Ruby, count).Cast<PickUp>();
         }
         else if (typeof(T) == typeof(HandgunPickup) || typeof(T) == typeof(HandgunBullets))
         {
@@ -86,8 +84,7 @@ public abstract class PickUp : Entity
 
     public static PickUp BuildPickUp<T>(T pickupPrefab) where T : PickUp
     {
-        var result = _cache.Get<T>(pickupPrefab);
-        return result;
+        return _cache.Get<T>(pickupPrefab);
     }
 
     protected static IEnumerable<T> CreatePickUps<T>(T prefab, int count) where T : PickUp
@@ -148,7 +145,7 @@ public abstract class PickUp : Entity
             startCoordIndex = (coordinates.Count() - minValue) / 2;
         }
 
-        for (int i = 0; i < (minValue); i++)
+        for (int i = 0; i < minValue; i++)
         {
             var item = sequence.ElementAt(i);
             item.SetBlock(block, coordinates.ElementAt(i + startCoordIndex));
