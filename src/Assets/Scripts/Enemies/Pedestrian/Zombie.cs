@@ -21,7 +21,7 @@ public class Zombie : Pedestrian {
     protected override void Start() {
         if (Random.value < 0.5f) {
             var helmet = (GameObject) Instantiate(CommonResources.Instance.Helmet);
-            helmet.transform.transform.parent = HelmetHost.transform;
+            helmet.transform.parent = HelmetHost.transform;
             helmet.transform.localPosition = Vector3.zero;
             helmet.transform.localRotation = Quaternion.Euler(Vector3.zero);
         }
@@ -29,7 +29,7 @@ public class Zombie : Pedestrian {
         if (Model.GetAttackName() == Model.LeftHandAttackName && Random.value < 0.8f) {
             var leftWeapon =
                 (GameObject) Instantiate(CommonResources.Instance.AllEnemyWeapons.GetRandomItem());
-            leftWeapon.transform.transform.parent = LeftWeaponHost.transform;
+            leftWeapon.transform.parent = LeftWeaponHost.transform;
             leftWeapon.transform.localPosition = Vector3.zero;
             leftWeapon.transform.localRotation = Quaternion.Euler(Vector3.zero);
         }
@@ -37,7 +37,7 @@ public class Zombie : Pedestrian {
         if (Model.GetAttackName() == Model.RightHandAttackName && Random.value < 0.8f) {
             var rightWeapon =
                 (GameObject) Instantiate(CommonResources.Instance.AllEnemyWeapons.GetRandomItem());
-            rightWeapon.transform.transform.parent = RightWeaponHost.transform;
+            rightWeapon.transform.parent = RightWeaponHost.transform;
             rightWeapon.transform.localPosition = Vector3.zero;
             rightWeapon.transform.localRotation = Quaternion.Euler(Vector3.zero);
         }
