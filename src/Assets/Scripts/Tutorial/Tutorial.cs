@@ -59,7 +59,7 @@ public class Tutorial : MonoBehaviour
 
 	private void ShowWeaponInfo()
 	{
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 
 		NGUITools.SetActive(GameUI.WeaponInfoTable.gameObject, true);
 		GameUI.WeaponInfoTable.Closed += HideWeaponInfo;
@@ -205,7 +205,7 @@ public class Tutorial : MonoBehaviour
 
 		PlayerController.Swipe += ThresholdJumpFinish;
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 	}
 
 	private void ThresholdJumpFinish(SwipeDirection swipeDirection)
@@ -236,7 +236,7 @@ public class Tutorial : MonoBehaviour
 
 		PlayerController.Swipe += OverhangCrouchFinish;
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 	}
 
 	private void OverhangCrouchFinish(SwipeDirection swipeDirection)
@@ -278,7 +278,7 @@ public class Tutorial : MonoBehaviour
 		PlayerController.Shot += SlashWithMacheteFinish;
 		print("PlayerController.Shot += SlashWithMacheteFinish;");
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 	}
 
     private void SlashWithMacheteFinish(Vector2 position)
@@ -316,7 +316,7 @@ public class Tutorial : MonoBehaviour
 		print("PlayerController.Shot += ShootWithHandgunFinish;");
 		PlayerController.Shot += ShootWithHandgunFinish;
 
-        Time.timeScale = .0000001f;
+        Time.timeScale = Game.PauseTimeScale;
 	}
 
     private void ShootWithHandgunFinish(Vector2 position)
@@ -351,7 +351,7 @@ public class Tutorial : MonoBehaviour
 	{
 		Label.text = "Great!\nNow click on the Weapon button to reload it manually";
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 
 		GameUI.HUD.ReloadWeapon += CheckWeaponReload;
 		GameUI.HUD.IsWeaponButtonsEnabled = true;
@@ -368,7 +368,7 @@ public class Tutorial : MonoBehaviour
 	private void ReloadShotgunWeapon()
 	{
 		Label.text = "Use Weapon button\nto reload it manually";
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 
 		GameUI.HUD.ReloadWeapon += CheckWeaponReload;
 		GameUI.HUD.IsWeaponButtonsEnabled = true;
@@ -407,7 +407,7 @@ public class Tutorial : MonoBehaviour
 
 		PlayerController.Shot += ShootWithShotgunFinish;
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 	}
 
     private void ShootWithShotgunFinish(Vector2 position)
@@ -438,7 +438,7 @@ public class Tutorial : MonoBehaviour
 	{
 		Label.text = "Choose another Weapon by clicking on the button";
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 
 		GameUI.HUD.IsWeaponButtonsEnabled = true;
 		GameUI.HUD.SelectWeapon += SwitchWeaponFinish;
@@ -473,7 +473,7 @@ public class Tutorial : MonoBehaviour
 
 		PlayerController.Shot += ShootWithGrenadeLauncherFinish;
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 	}
 
 	private void ShootWithGrenadeLauncherFinish(Vector2 position)
@@ -512,7 +512,7 @@ public class Tutorial : MonoBehaviour
 
 		PlayerController.Swipe += PitJumpFinish;
 
-		Time.timeScale = .0000001f;
+		Time.timeScale = Game.PauseTimeScale;
 	}
 
 	private void PitJumpFinish(SwipeDirection swipeDirection)
@@ -593,11 +593,11 @@ public class Tutorial : MonoBehaviour
 		}
 		else
 		{
-			Weapon mostTankWeapon = Player.Instance.Weapons.GetMostPowerful();
-			if (mostTankWeapon != weapon)
+			Weapon mostPowerfulWeapon = Player.Instance.Weapons.GetMostPowerful();
+			if (mostPowerfulWeapon != weapon)
 			{
-				Player.Instance.SetWeapon(mostTankWeapon);
-				GameUI.HUD.SetWeapon(mostTankWeapon);
+				Player.Instance.SetWeapon(mostPowerfulWeapon);
+				GameUI.HUD.SetWeapon(mostPowerfulWeapon);
 			}
 		}
 	}
