@@ -44,7 +44,7 @@ public class MainMenu : PanelWindow
 
 	private void GameCenterButtonOnClick( GameObject go )
 	{
-		Flurry.LogEvent( "GameCenter button in main menu clicked" );
+		Flurry.LogEvent( Constants.Flurry.GameCenterClick );
 		MainMenuUI.Instance.GameCenterMenuPanel.BackClicked += GameCenterOnBackClicked;
 		MainMenuUI.Instance.GameCenterMenuPanel.Show( 0.5f );
 		Hide( 0.5f );
@@ -71,7 +71,7 @@ public class MainMenu : PanelWindow
 
 	void StatsButtonOnClick(GameObject go) {
 		Audio.PlayButtonClick();
-		Flurry.LogEvent("Stats button in main menu clicked");
+		Flurry.LogEvent(Constants.Flurry.StatsClick);
 		Hide(0.5f);
 		MainMenuUI.Instance.StatsWindow.Show(0.5f);
 	}
@@ -106,7 +106,7 @@ public class MainMenu : PanelWindow
 
 	private void OptionsButtonOnClick( GameObject go )
 	{
-		Flurry.LogEvent( "Options button in main menu clicked" );
+		Flurry.LogEvent( Constants.Flurry.OptionsClick );
 		Audio.PlayButtonClick();
 		Hide( 0.5f );
 		MainMenuUI.Instance.Options.Show( 0.5f );
@@ -114,16 +114,16 @@ public class MainMenu : PanelWindow
 
 	private void PlayButtonOnClick( GameObject go )
 	{
-		Flurry.LogEvent( "Play button in main menu clicked" );
+		Flurry.LogEvent( Constants.Flurry.PlayClick );
 		Audio.PlayButtonClick();
 		ShowLoading();
 
-		this.DelayedStart(()=>{ Application.LoadLevel("Level"); }, 0.5f);
+		this.DelayedStart(()=>{ Application.LoadLevel(Constants.Scenes.Level); }, 0.5f);
 	}
 
 	private void StoreButtonOnClick( GameObject go )
 	{
-		Flurry.LogEvent( "Store button in main menu clicked" );
+		Flurry.LogEvent( Constants.Flurry.StoreClick );
 		Audio.PlayButtonClick();
 		Hide( 0.5f );
 		MainMenuUI.Instance.Store.Show( 0.5f );

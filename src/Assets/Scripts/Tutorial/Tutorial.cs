@@ -136,7 +136,7 @@ public class Tutorial : MonoBehaviour
 
 		PickUp.Collect += CollectWeapon;
 
-		Flurry.LogEventWithParameters("Tutorial",
+		Flurry.LogEventWithParameters(Constants.Flurry.Tutorial,
 			new Dictionary<string, string>(1)
 			{
 				{"Param", Constants.Flurry.TutorialParam.Started.ToString()}
@@ -619,7 +619,7 @@ public class Tutorial : MonoBehaviour
 		IsShow = false;
 
 
-		Flurry.LogEventWithParameters("Tutorial",
+		Flurry.LogEventWithParameters(Constants.Flurry.Tutorial,
 			new Dictionary<string, string>(1)
 			{
 				{"Param", Constants.Flurry.TutorialParam.Completed.ToString()}

@@ -72,7 +72,7 @@ public class StoreWindow : PanelWindow
 
             var healthParams = new System.Collections.Generic.Dictionary<string, string>(1);
             healthParams.Add("Param", Constants.Flurry.StoreBuyParam.HealthPack.ToString());
-            Flurry.LogEventWithParameters("Store Buy", healthParams);
+            Flurry.LogEventWithParameters(Constants.Flurry.StoreBuy, healthParams);
         }
 
         if (go == HandgunAmmoBtn.gameObject)
@@ -114,7 +114,7 @@ public class StoreWindow : PanelWindow
 
             var handgunParams = new System.Collections.Generic.Dictionary<string, string>(1);
             handgunParams.Add("Param", Constants.Flurry.StoreBuyParam.Handgun.ToString());
-            Flurry.LogEventWithParameters("Store Buy", handgunParams);
+            Flurry.LogEventWithParameters(Constants.Flurry.StoreBuy, handgunParams);
         }
 
         if (go == ShotgunAmmoBtn.gameObject)
@@ -156,7 +156,7 @@ public class StoreWindow : PanelWindow
 
             var shotgunParams = new System.Collections.Generic.Dictionary<string, string>(1);
             shotgunParams.Add("Param", Constants.Flurry.StoreBuyParam.Shotgun.ToString());
-            Flurry.LogEventWithParameters("Store Buy", shotgunParams);
+            Flurry.LogEventWithParameters(Constants.Flurry.StoreBuy, shotgunParams);
         }
 
         if (go == GrenadesBtn.gameObject)
@@ -198,7 +198,7 @@ public class StoreWindow : PanelWindow
 
             var granadeParams = new System.Collections.Generic.Dictionary<string, string>(1);
             granadeParams.Add("Param", Constants.Flurry.StoreBuyParam.Grenade.ToString());
-            Flurry.LogEventWithParameters("Store Buy", granadeParams);
+            Flurry.LogEventWithParameters(Constants.Flurry.StoreBuy, granadeParams);
         }
     }
 
