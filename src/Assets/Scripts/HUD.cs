@@ -45,7 +45,7 @@ public class HUD : PanelWindow
     public Cacheable ShotgunBullet;
     private Player _player;
     private Command _command;
-    private float _DesiredDistance;
+    private float _desiredDistance;
     private Weapon _activeWeapon;
     private Dictionary<Type, GameObject> _weaponButtons;
 
@@ -156,14 +156,14 @@ public class HUD : PanelWindow
     private void DebugRun10000metersOnClick(GameObject go)
     {
         BlockBase.Enter += DebugCheck10000mBlockBaseOnEnter;
-        _DesiredDistance = Player.Distance + 10000;
+        _desiredDistance = Player.Distance + 10000;
         Time.timeScale = 3;
         Constants.IsGodMode = true;
     }
 
     private void DebugCheck10000mBlockBaseOnEnter(BlockBase blockBase, Mobility mobility)
     {
-        if (Player.Instance.Distance > _DesiredDistance)
+        if (Player.Instance.Distance > _desiredDistance)
         {
             BlockBase.Enter -= DebugCheck10000mBlockBaseOnEnter;
             Time.timeScale = 1;
@@ -322,10 +322,10 @@ public class HUD : PanelWindow
             wButton.transform.FindChild("Background").GetComponent<UIWidget>().color = Color.white;
         }
 
-        var newbw = Instance._weapons.Single(w => weapon == w.Key).Value;
-        HOTween.To(newbw.transform, 0.2f, new TweenParms().Prop("localScale", SelectedWeaponBtnScale)
+        var selectedWeaponBtn = Instance._weapons.Single(w => weapon == w.Key).Value;
+        HOTween.To(selectedWeaponBtn.transform, 0.2f, new TweenParms().Prop("localScale", SelectedWeaponBtnScale)
 			.Id("WeaponBtnScale"));
-        newbw.transform.FindChild("Background").GetComponent<UIWidget>().color = Color.red;
+        selectedWeaponBtn.transform.FindChild("Background").GetComponent<UIWidget>().color = Color.red;
 
         Instance._activeWeapon = weapon;
     }
