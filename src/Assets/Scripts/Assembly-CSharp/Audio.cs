@@ -157,7 +157,7 @@ public class Audio : MonoBehaviour
 
     public static void PlayMusicAudioClip(AudioClip clip)
     {
-        var audioSource = (AudioSource) _instance.audio;
+        var audioSource = _instance.audio;
 
         if ((audioSource.clip == null) || (audioSource.clip.name != clip.name))
         {
