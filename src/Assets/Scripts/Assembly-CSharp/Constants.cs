@@ -38,7 +38,7 @@ public class Constants
         public const string RoundCount = "RoundCount_{0}";
         public const string RubyPref = "Ruby";
         public const string SoundValuePref = "SoundValue";
-        public const string TitlPref = "Tilt";
+        public const string TiltPref = "Tilt";
         public const string TutorialPref = "Tutorial";
         public const string GodmodePref = "Godmode";
         public const string BonusFreqLow = "BonusFreqLow";
