@@ -37,25 +37,25 @@ public static class OptionsStorage
 
     private static void Init()
     {
-        _musicVolume    = PlayerPrefs.GetFloat( "MusicValue", 0.8f );
-        _soundVolume    = PlayerPrefs.GetFloat( "SoundValue", 1.0f );
-        _tutorial       = PlayerPrefs.GetInt( "Tutorial", 1 ) == 1;
-        _tilt           = PlayerPrefs.GetFloat( "Tilt", 0.5f );
+        _musicVolume    = PlayerPrefs.GetFloat( Constants.Prefs.MusicValuePref, 0.8f );
+        _soundVolume    = PlayerPrefs.GetFloat( Constants.Prefs.SoundValuePref, 1.0f );
+        _tutorial       = PlayerPrefs.GetInt( Constants.Prefs.TutorialPref, 1 ) == 1;
+        _tilt           = PlayerPrefs.GetFloat( Constants.Prefs.TiltPref, 0.5f );
         _tiltModificator = 1.2f;
 
-        _ruby              = PlayerPrefs.GetInt( "Ruby", 0 );
+        _ruby              = PlayerPrefs.GetInt( Constants.Prefs.RubyPref, 0 );
 
-        _bulletsCount = PlayerPrefs.GetInt( "BulletsCount", 10 );
-        _bulletsDistance = PlayerPrefs.GetFloat( "BulletsDistance", 2f );
-        _bulletsSize = PlayerPrefs.GetFloat( "BulletsSize", 1f );
+        _bulletsCount = PlayerPrefs.GetInt( Constants.Prefs.BulletsCountPref, 10 );
+        _bulletsDistance = PlayerPrefs.GetFloat( Constants.Prefs.BulletsDistancePref, 2f );
+        _bulletsSize = PlayerPrefs.GetFloat( Constants.Prefs.BulletsSizePref, 1f );
 
-        _crosshairType = (HUD.CrosshairType)PlayerPrefs.GetInt( "Crosshair", 0 );
-        _isCustomCrosshair = Convert.ToBoolean( PlayerPrefs.GetInt( "IsCustomCrosshair", 0 ) );
+        _crosshairType = (HUD.CrosshairType)PlayerPrefs.GetInt( Constants.Prefs.CrosshairPref, 0 );
+        _isCustomCrosshair = Convert.ToBoolean( PlayerPrefs.GetInt( Constants.Prefs.IsCustomCrosshair, 0 ) );
 
-        _godmode = Convert.ToBoolean( PlayerPrefs.GetInt("Godmode") );
+        _godmode = Convert.ToBoolean( PlayerPrefs.GetInt(Constants.Prefs.GodmodePref) );
         IsShowIntroMovie = true;
 
-        _zoneChangeDistance = PlayerPrefs.GetFloat("ZoneChangeDistance", 2000f);
+        _zoneChangeDistance = PlayerPrefs.GetFloat(Constants.Prefs.ZoneChangeDistancePref, 2000f);
     }
 
     private static void ReportAchievementUnlock( IAchievement achievement, bool result )
@@ -73,7 +73,7 @@ public static class OptionsStorage
     /// </summary>
     public static void Reset()
     {
-        foreach ( string key in new[] { "MusicValue", "SoundValue", "Tutorial", "Tilt", "BulletsCount", "BulletsDistance", "BulletsSize", "Crosshair", "IsCustomCrosshair", "Godmode", "ZoneChangeDistance" } )
+        foreach ( string key in new[] { Constants.Prefs.MusicValuePref, Constants.Prefs.SoundValuePref, Constants.Prefs.TutorialPref, Constants.Prefs.TiltPref, Constants.Prefs.BulletsCountPref, Constants.Prefs.BulletsDistancePref, Constants.Prefs.BulletsSizePref, Constants.Prefs.CrosshairPref, Constants.Prefs.IsCustomCrosshair, Constants.Prefs.GodmodePref, Constants.Prefs.ZoneChangeDistancePref } )
         {
             PlayerPrefs.DeleteKey( key );
         }
@@ -94,7 +94,7 @@ public static class OptionsStorage
         set
         {
             _musicVolume = Mathf.Clamp01( value );
-            PlayerPrefs.SetFloat( "MusicValue", _musicVolume );
+            PlayerPrefs.SetFloat( Constants.Prefs.MusicValuePref, _musicVolume );
         }
     }
 
@@ -108,7 +108,7 @@ public static class OptionsStorage
         set
         {
             _ruby = value;
-            PlayerPrefs.SetInt( "Ruby", value );
+            PlayerPrefs.SetInt( Constants.Prefs.RubyPref, value );
         }
     }
 
@@ -128,7 +128,7 @@ public static class OptionsStorage
         set
         {
             _soundVolume = Mathf.Clamp01( value );
-            PlayerPrefs.SetFloat( "SoundValue", _soundVolume );
+            PlayerPrefs.SetFloat( Constants.Prefs.SoundValuePref, _soundVolume );
         }
     }
 
@@ -145,7 +145,7 @@ public static class OptionsStorage
         set
         {
             _tilt = value;
-            PlayerPrefs.SetFloat( "Tilt", value );
+            PlayerPrefs.SetFloat( Constants.Prefs.TiltPref, value );
         }
     }
 
@@ -158,7 +158,7 @@ public static class OptionsStorage
         set
         {
             _tutorial = value;
-            PlayerPrefs.SetInt( "Tutorial", value ? 1 : 0 );
+            PlayerPrefs.SetInt( Constants.Prefs.TutorialPref, value ? 1 : 0 );
         }
     }
 
@@ -178,17 +178,17 @@ public static class OptionsStorage
 
     public static void SetPickedWeapon( WeaponPickup weapon )
     {
-        PlayerPrefs.SetInt( string.Format( "Picked_{0}", weapon.name ), 1 );
+        PlayerPrefs.SetInt( string.Format( Constants.Prefs.PickedWeapon, weapon.name ), 1 );
     }
 
     public static bool GetPickedWeapon( WeaponPickup weapon )
     {
-        return PlayerPrefs.GetInt( string.Format( "Picked_{0}", weapon.name ) ) == 1;
+        return PlayerPrefs.GetInt( string.Format( Constants.Prefs.PickedWeapon, weapon.name ) ) == 1;
     }
 
     public static bool GetPickedWeapon( string name )
     {
-        return PlayerPrefs.GetInt( string.Format( "Picked_{0}", name ) ) == 1;
+        return PlayerPrefs.GetInt( string.Format( Constants.Prefs.PickedWeapon, name ) ) == 1;
     }
 
     public static IEnumerable<WeaponPickup> GetPickedWeapons()
@@ -208,103 +208,103 @@ public static class OptionsStorage
 
     public static void SetRounds(string weapon, int count)
     {
-        PlayerPrefs.SetInt(string.Format("RoundCount_{0}", weapon), count);
+        PlayerPrefs.SetInt(string.Format(Constants.Prefs.RoundCount, weapon), count);
     }
 
     public static int GetRounds(string weapon, int def)
     {
-        return PlayerPrefs.GetInt(string.Format("RoundCount_{0}", weapon), def);
+        return PlayerPrefs.GetInt(string.Format(Constants.Prefs.RoundCount, weapon), def);
     }
 
     #region Achievments
 
     public static bool Run10000Unlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "10000m_Run", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.Run10000, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "10000m_Run", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.Run10000, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Run25000Unlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "25000m_Distance_Run", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.Run25000, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "25000m_Distance_Run", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.Run25000, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Run50000Unlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "50000m_Distance_Run", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.Run50000, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "50000m_Distance_Run", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.Run50000, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Run100000Unlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "100000m_Distance_Run", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.Run100000, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "100000m_Distance_Run", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.Run100000, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Kill100EnemyUnlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "100_Monsters_Killed", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.MonstersKilled100, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "100_Monsters_Killed", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.MonstersKilled100, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Kill10EnemyMacheteUnlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "10_Monsters_Killed_with_Machete", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.MonstersKilledMachete10, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "10_Monsters_Killed_with_Machete", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.MonstersKilledMachete10, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Kill50EnemyMacheteUnlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "50_Monsters_Killed_with_Machete", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.MonstersKilledMachete50, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "50_Monsters_Killed_with_Machete", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.MonstersKilledMachete50, Convert.ToInt32( value ) );
         }
     }
 
     public static bool Kill100EnemyMacheteUnlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "100_Monsters_Killed_with_Machete", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.MonstersKilledMachete100, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "100_Monsters_Killed_with_Machete", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.MonstersKilledMachete100, Convert.ToInt32( value ) );
         }
     }
 
     public static bool ShotgunFoundUnlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "Shotgun_Found", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.ShotgunFound, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "Shotgun_Found", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.ShotgunFound, Convert.ToInt32( value ) );
         }
     }
 
     public static bool GrenadeLauncherFoundUnlocked
     {
-        get { return Convert.ToBoolean( PlayerPrefs.GetInt( "Grenade_Launcher_Found", 0 ) ); }
+        get { return Convert.ToBoolean( PlayerPrefs.GetInt( Constants.GameCenter.Achievements.GrenadeLauncherFound, 0 ) ); }
         set
         {
-            PlayerPrefs.SetInt( "Grenade_Launcher_Found", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.GameCenter.Achievements.GrenadeLauncherFound, Convert.ToInt32( value ) );
         }
     }
 
@@ -324,14 +324,14 @@ public static class OptionsStorage
 
     public static int MaxEnemiesMines
     {
-        get { return PlayerPrefs.GetInt( "MaxEnemiesMines", 5 ); }
-        set { PlayerPrefs.SetInt( "MaxEnemiesMines", value ); }
+        get { return PlayerPrefs.GetInt( Constants.Prefs.MaxEnemiesMinesPref, 5 ); }
+        set { PlayerPrefs.SetInt( Constants.Prefs.MaxEnemiesMinesPref, value ); }
     }
 
     public static int MaxEnemiesCanyon
     {
-        get { return PlayerPrefs.GetInt( "MaxEnemiesCanyon", 5 ); }
-        set { PlayerPrefs.SetInt( "MaxEnemiesCanyon", value ); }
+        get { return PlayerPrefs.GetInt( Constants.Prefs.MaxEnemiesCanyonPref, 5 ); }
+        set { PlayerPrefs.SetInt( Constants.Prefs.MaxEnemiesCanyonPref, value ); }
     }
 
     #endregion
@@ -345,7 +345,7 @@ public static class OptionsStorage
         set
         {
             _bulletsCount = value;
-            PlayerPrefs.SetInt( "BulletsCount", value );
+            PlayerPrefs.SetInt( Constants.Prefs.BulletsCountPref, value );
         }
     }
 
@@ -355,7 +355,7 @@ public static class OptionsStorage
         set
         {
             _bulletsDistance = value;
-            PlayerPrefs.SetFloat( "BulletsDistance", value );
+            PlayerPrefs.SetFloat( Constants.Prefs.BulletsDistancePref, value );
         }
     }
 
@@ -365,7 +365,7 @@ public static class OptionsStorage
         set
         {
             _bulletsSize = value;
-            PlayerPrefs.SetFloat( "BulletsSize", value );
+            PlayerPrefs.SetFloat( Constants.Prefs.BulletsSizePref, value );
         }
     }
 
@@ -375,7 +375,7 @@ public static class OptionsStorage
         set
         {
             _crosshairType = value;
-            PlayerPrefs.SetInt( "Crosshair", (int)_crosshairType );
+            PlayerPrefs.SetInt( Constants.Prefs.CrosshairPref, (int)_crosshairType );
         }
     }
 
@@ -385,7 +385,7 @@ public static class OptionsStorage
         set
         {
             _isCustomCrosshair = value;
-            PlayerPrefs.SetInt( "IsCustomCrosshair", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.Prefs.IsCustomCrosshair, Convert.ToInt32( value ) );
         }
     }
 
@@ -395,7 +395,7 @@ public static class OptionsStorage
         set
         {
             _godmode = value;
-            PlayerPrefs.SetInt( "Godmode", Convert.ToInt32( value ) );
+            PlayerPrefs.SetInt( Constants.Prefs.GodmodePref, Convert.ToInt32( value ) );
         }
     }
 
@@ -418,36 +418,36 @@ public static class OptionsStorage
 
     public static float MaxDistance
     {
-        get { return PlayerPrefs.GetFloat( "Distance_Run", 0 ); }
+        get { return PlayerPrefs.GetFloat( Constants.GameCenter.Leaderboards.DistanceRun, 0 ); }
         set
         {
             if ( value > MaxDistance )
             {
-                PlayerPrefs.SetFloat( "Distance_Run", value );
+                PlayerPrefs.SetFloat( Constants.GameCenter.Leaderboards.DistanceRun, value );
             }
         }
     }
 
     public static int MaxEnemiesKilled
     {
-        get { return PlayerPrefs.GetInt( "Monsters_Killed", 0 ); }
+        get { return PlayerPrefs.GetInt( Constants.GameCenter.Leaderboards.MonstersKilled, 0 ); }
         set
         {
             if ( value > MaxEnemiesKilled )
             {
-                PlayerPrefs.SetInt( "Monsters_Killed", value );
+                PlayerPrefs.SetInt( Constants.GameCenter.Leaderboards.MonstersKilled, value );
             }
         }
     }
 
     public static int MaxEnemiesKilledMachete
     {
-        get { return PlayerPrefs.GetInt( "Monsters_Killed_with_Machete", 0 ); }
+        get { return PlayerPrefs.GetInt( Constants.GameCenter.Leaderboards.MonstersKilledMachete, 0 ); }
         set
         {
             if ( value > MaxEnemiesKilledMachete )
             {
-                PlayerPrefs.SetInt( "Monsters_Killed_with_Machete", value );
+                PlayerPrefs.SetInt( Constants.GameCenter.Leaderboards.MonstersKilledMachete, value );
             }
         }
     }
@@ -457,12 +457,12 @@ public static class OptionsStorage
     /// </summary>
     public static int RubiesCollected
     {
-        get { return PlayerPrefs.GetInt( "Rubies_Collected ", 0 ); }
+        get { return PlayerPrefs.GetInt( Constants.GameCenter.Leaderboards.RubiesCollected, 0 ); }
         set
         {
             if ( value > RubiesCollected )
             {
-                PlayerPrefs.SetInt( "Rubies_Collected ", value );
+                PlayerPrefs.SetInt( Constants.GameCenter.Leaderboards.RubiesCollected, value );
             }
         }
     }
@@ -470,26 +470,26 @@ public static class OptionsStorage
 
     public static float TotalDistance
     {
-        get { return PlayerPrefs.GetFloat( "TotalDistance", 0 ); }
-        set { PlayerPrefs.SetFloat( "TotalDistance", value ); }
+        get { return PlayerPrefs.GetFloat( Constants.Prefs.TotalDistancePref, 0 ); }
+        set { PlayerPrefs.SetFloat( Constants.Prefs.TotalDistancePref, value ); }
     }
 
     public static int TotalKills
     {
-        get { return PlayerPrefs.GetInt( "TotalKills", 0 ); }
-        set { PlayerPrefs.SetInt( "TotalKills", value ); }
+        get { return PlayerPrefs.GetInt( Constants.Prefs.TotalKillsPref, 0 ); }
+        set { PlayerPrefs.SetInt( Constants.Prefs.TotalKillsPref, value ); }
     }
 
     public static int TotalRuns
     {
-        get { return PlayerPrefs.GetInt( "TotalRuns", 0 ); }
-        set { PlayerPrefs.SetInt( "TotalRuns", value ); }
+        get { return PlayerPrefs.GetInt( Constants.Prefs.TotalRunsPref, 0 ); }
+        set { PlayerPrefs.SetInt( Constants.Prefs.TotalRunsPref, value ); }
     }
 
     public static int TotalRubiesCollected
     {
-        get { return PlayerPrefs.GetInt( "TotalRubiesCollected", 0 ); }
-        set { PlayerPrefs.SetInt( "TotalRubiesCollected", value ); }
+        get { return PlayerPrefs.GetInt( Constants.Prefs.TotalRubiesCollectedPref, 0 ); }
+        set { PlayerPrefs.SetInt( Constants.Prefs.TotalRubiesCollectedPref, value ); }
     }
 
     public static bool ShowAds
@@ -515,7 +515,7 @@ public static class OptionsStorage
         set
         {
             _zoneChangeDistance = value;
-            PlayerPrefs.SetFloat("ZoneChangeDistance", value);
+            PlayerPrefs.SetFloat(Constants.Prefs.ZoneChangeDistancePref, value);
         }
     }
 
@@ -524,14 +524,14 @@ public static class OptionsStorage
     /// </summary>
     public static void ResetStatistic()
     {
-        PlayerPrefs.SetFloat( "Distance_Run", 0 );
-        PlayerPrefs.SetInt( "Monsters_Killed", 0 );
-        PlayerPrefs.SetFloat( "TotalDistance", 0 );
-        PlayerPrefs.SetInt( "TotalKills", 0 );
-        PlayerPrefs.SetInt( "TotalRuns", 0 );
-        PlayerPrefs.SetInt( "TotalRubiesCollected", 0 );
-        PlayerPrefs.SetInt( "Monsters_Killed_with_Machete", 0 );
-        PlayerPrefs.SetInt( "Rubies_Collected ", 0 );
+        PlayerPrefs.SetFloat( Constants.GameCenter.Leaderboards.DistanceRun, 0 );
+        PlayerPrefs.SetInt( Constants.GameCenter.Leaderboards.MonstersKilled, 0 );
+        PlayerPrefs.SetFloat( Constants.Prefs.TotalDistancePref, 0 );
+        PlayerPrefs.SetInt( Constants.Prefs.TotalKillsPref, 0 );
+        PlayerPrefs.SetInt( Constants.Prefs.TotalRunsPref, 0 );
+        PlayerPrefs.SetInt( Constants.Prefs.TotalRubiesCollectedPref, 0 );
+        PlayerPrefs.SetInt( Constants.GameCenter.Leaderboards.MonstersKilledMachete, 0 );
+        PlayerPrefs.SetInt( Constants.GameCenter.Leaderboards.RubiesCollected, 0 );
     }
 
     /// <summary>
