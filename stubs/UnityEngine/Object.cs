@@ -77,12 +77,11 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            var copy = Cloner.Clone(original, (Action<Transform>)(t =>
+            return Cloner.Clone(original, t =>
                 {
                     t.position = position;
                     t.rotation = rotation;
-                }));
-            return copy;
+                });
         }
 
         public static void Destroy(Object obj)
