@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules jobs 10-13 and 8 rest on, checked by direct calls inside a launch (game.Inside) on a running level.
+// The rules the Level scene's play rests on, checked by direct calls inside a launch (game.Inside) on a running level.
 public class LevelRulesTests : LevelPlay
 {
     private static readonly List<KeyValuePair<bool, int>> Entered = new List<KeyValuePair<bool, int>>();

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 8-16, 18, 19: the Level scene played through the host's commands as a player would, one test per job.
+// The Level scene played through the host's commands as a player would.
 public class LevelTests : LevelPlay
 {
     [Fact]

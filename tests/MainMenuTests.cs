@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs 1-6: the main menu scene and its windows, driven through the host's commands.
+// The main menu scene and its windows, driven through the host's commands.
 public class MainMenuTests
 {
     private static string Screen(Launch game)

@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Job 7 (the in-app store, from the HUD ruby icon) and job 20 (the TestLevel scene).
+// The in-app store, from the HUD ruby icon, and the TestLevel scene.
 public class StoreAndTestLevelTests
 {
     private static Launch StartRun(string prefs, string scene)

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Job 17: the tutorial road and its prompts, answered through the host's commands as a player does.
+// The tutorial road and its prompts, answered through the host's commands as a player does.
 public class TutorialTests
 {
     private static readonly string[] Steps =
