@@ -168,10 +168,10 @@ public class LevelRulesTests : LevelPlay
         pickUp.SetBlock(player.Block, player.Block.transform.InverseTransformPoint(player.transform.position + Vector3.up));
         for (var i = 0; i < 3 && pickUp.Enabled; i++)
         {
-            Engine.Step(1f / 30f);
+            Engine.Step(Host.FrameTime);
         }
         Assert.False(pickUp.Enabled, prefab.name + " was not picked up");
-        Engine.Step(1f / 30f);
+        Engine.Step(Host.FrameTime);
     }
 
     private static void KillFarAndNear()
@@ -234,7 +234,7 @@ public class LevelRulesTests : LevelPlay
         var block = Player.Instance.Block;
         while (Player.Instance.Block == block)
         {
-            Engine.Step(1f / 30f);
+            Engine.Step(Host.FrameTime);
         }
         Assert.Empty(controller.Builders.Intersect(builders));
         Assert.Empty(Engine.Errors);
@@ -271,7 +271,7 @@ public class LevelRulesTests : LevelPlay
             };
         for (var i = 0; i < 30 * 200 && Player.Instance.Distance < 1500; i++)
         {
-            Engine.Step(1f / 30f);
+            Engine.Step(Host.FrameTime);
         }
         var passages = 0;
         for (var i = 1; i < Entered.Count; i++)
