@@ -653,11 +653,11 @@ public class Game : MonoBehaviour
         }
         else
         {
-            var mostPowerful = _player.Weapons.GetMostPowerful();
-            if (mostPowerful != weapon)
+            var mostPowerfulWeapon = _player.Weapons.GetMostPowerful();
+            if (mostPowerfulWeapon != weapon)
             {
-                _player.SetWeapon(mostPowerful);
-                GameUI.HUD.SetWeapon(mostPowerful);
+                _player.SetWeapon(mostPowerfulWeapon);
+                GameUI.HUD.SetWeapon(mostPowerfulWeapon);
             }
         }
     }

@@ -355,7 +355,7 @@ public class StoreWindow : PanelWindow
         else if (button == InAppStoreBtn) { clickedButtonParams.Add("Source", Constants.Flurry.InAppClickSourceParam.RubiesPlus.ToString());}
         else if (button == null) { clickedButtonParams.Add("Source", Constants.Flurry.InAppClickSourceParam.Dialog.ToString()); }
         
-        Flurry.LogEventWithParameters("InApp clicked", clickedButtonParams);
+        Flurry.LogEventWithParameters(Constants.Flurry.InAppClick, clickedButtonParams);
     }
 
     private void InAppStoreOnClosed(InAppStoreWindow storeWindow)
