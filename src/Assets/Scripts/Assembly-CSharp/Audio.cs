@@ -81,8 +81,11 @@ public class Audio : MonoBehaviour
             
             if (!isLoop)
             {
-                this.DelayedStart(() => SoundSources.Remove(source), clip.length);
-                this.DelayedStart(() => { if (go != null) _audioPool.Add(go); }, clip.length);
+                this.DelayedStart(() =>
+                {
+                    SoundSources.Remove(source);
+                    if (go != null) _audioPool.Add(go);
+                }, clip.length);
             }
         }
         else if (!play.isPlaying)

@@ -31,10 +31,6 @@ public class TutorialOrc : Orc{
         base.Die(weapon);
     }
 
-    public override void Idle() {
-        base.Idle();
-    }
-
     protected override IEnumerator IdleWalkCoroutine() {
         while (State == States.Idle) {
             yield return new WaitForSeconds(Model.Idle());
